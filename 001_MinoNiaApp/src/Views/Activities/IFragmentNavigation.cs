@@ -1,0 +1,10 @@
+namespace MinoNia.App.Views.Activities
+{
+    public interface IFragmentNavigation
+    {
+        /// <summary>
+        /// Returns whether the screen handled the back press.
+        /// </summary>
+        bool OnBackPressed();
+    }
+}

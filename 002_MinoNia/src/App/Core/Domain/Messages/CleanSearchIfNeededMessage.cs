@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace MinoNia.App.Core.Domain.Messages
+{
+    public class CleanSearchIfNeededMessage : MvxMessage
+    {
+        public CleanSearchIfNeededMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

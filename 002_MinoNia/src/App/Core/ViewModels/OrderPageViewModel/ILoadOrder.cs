@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using MinoNia.App.Core.Domain;
+using MinoNia.Shared.Dto;
+
+namespace MinoNia.App.Core.ViewModels.OrderPageViewModel
+{
+    public interface ILoadOrder
+    {
+        /// <summary>
+        /// Callers check the MessageCode before reading the DTO.
+        /// </summary>
+        Task<(MessageCode, LoadOrderDto)> Load();
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using ProtoBuf;
+
+namespace MinoNia.Shared.Dto
+{
+    [ProtoContract()]
+    public class User
+    {
+        [ProtoMember(1)]
+        public Guid Id { get; set; }
+
+        [ProtoMember(2)]
+        public string Name { get; set; }
+    }
+}
