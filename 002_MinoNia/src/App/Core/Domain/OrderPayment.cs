@@ -10,7 +10,7 @@ namespace MinoNia.App.Core.Domain
     /// </summary>
     public class OrderPayment
     {
-        public Order Order { get; }
+        public Shared.Dto.Order Order { get; }
 
         public decimal Prepayment { get; private set; }
 
@@ -19,7 +19,7 @@ namespace MinoNia.App.Core.Domain
         /// </summary>
         public List<PaymentTypeDto> PaymentItems { get; private set; }
 
-        public OrderPayment(Order order)
+        public OrderPayment(Shared.Dto.Order order)
         {
             Order = order;
         }

@@ -23,7 +23,7 @@ namespace MinoNia.App.Core.Infrastructure
             _networkManager = networkManager;
         }
 
-        public async Task<(MessageCode, HttpContent?)> SendRequest(HttpRequestMessage request,
+        public async Task<(MessageCode result, HttpContent content)> SendRequest(HttpRequestMessage request,
             CancellationToken cancellationToken)
         {
             // Fail fast without sending when the device reports no network. No timeout is started

@@ -86,34 +86,34 @@ namespace MinoNia.App.Core.Infrastructure
         /// new Uri throws on a relative or malformed string before any request exists, and this is
         /// outside the catch.
         /// </summary>
-        public virtual Task<(MessageCode, T)> Get<T>(string url, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public virtual Task<(MessageCode, T)> Get<T>(string url, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             return Get<T>(new Uri(url), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        public virtual Task<(MessageCode, T)> Post<T>(string url, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public virtual Task<(MessageCode, T)> Post<T>(string url, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             return Post<T>(new Uri(url), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        public virtual Task<(MessageCode, T)> Put<T>(string url, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public virtual Task<(MessageCode, T)> Put<T>(string url, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             return Put<T>(new Uri(url), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        public Task<(MessageCode, T)> Get<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public Task<(MessageCode, T)> Get<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri);
             return ExecuteRequest<T>(request, requestHeaders, timeout, cancellationToken, contentToSerialize);
         }
 
-        public Task<(MessageCode, T)> Post<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public Task<(MessageCode, T)> Post<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, uri);
             return ExecuteRequest<T>(request, requestHeaders, timeout, cancellationToken, contentToSerialize);
         }
 
-        public Task<(MessageCode, T)> Put<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
+        public Task<(MessageCode, T)> Put<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = null)
         {
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, uri);
             return ExecuteRequest<T>(request, requestHeaders, timeout, cancellationToken, contentToSerialize);

@@ -21,26 +21,26 @@ namespace MinoNia.App.Core.Infrastructure
         /// A string path and a Uri overload exist for each verb. A null timeout leaves the choice
         /// of limit to the implementation.
         /// </summary>
-        Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
 
         /// <summary>
         /// contentToSerialize is the request body, and requestHeaders adds extra headers to this
         /// one call.
         /// </summary>
-        Task<(MessageCode, T)> Post<T>(string url, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Post<T>(string url, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
 
-        Task<(MessageCode, T)> Put<T>(string url, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Put<T>(string url, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
 
-        Task<(MessageCode, T)> Get<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Get<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
 
-        Task<(MessageCode, T)> Post<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Post<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
 
-        Task<(MessageCode, T)> Put<T>(Uri uri, object contentToSerialize, CancellationToken cancellationToken,
+        Task<(MessageCode, T)> Put<T>(Uri uri, object contentToSerialize = null, CancellationToken cancellationToken = default,
             TimeSpan? timeout = default, Dictionary<string, string> requestHeaders = default);
     }
 }

@@ -40,19 +40,19 @@ namespace MinoNia.App.Core.Infrastructure
             return this;
         }
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize, System.Threading.CancellationToken cancellationToken, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override System.Threading.Tasks.Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             // urlPath must be relative with no leading slash, or the result has a double slash.
             return Get<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Post<T>(string urlPath, object contentToSerialize, System.Threading.CancellationToken cancellationToken, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override System.Threading.Tasks.Task<(MessageCode, T)> Post<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             return Post<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Put<T>(string urlPath, object contentToSerialize, System.Threading.CancellationToken cancellationToken, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override System.Threading.Tasks.Task<(MessageCode, T)> Put<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             return Put<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }

@@ -16,16 +16,16 @@ namespace MinoNia.App.Core.Domain.Factories
             // A null Sections list throws here, and a null Tables list in any section throws
             // inside Section.
             var sections = dto.Sections.Select(x => new Models.Section(x.Id, x.Name, x.Tables, x.OrderItemCommentsEnabled, x.KitchenCoursesEnabled)).ToList();
-            Plugin plugin;
+            Models.Plugin plugin;
 
             // An unparsable plugin version falls back to 1.0.0 rather than failing the login.
             try
             {
-                plugin = new Plugin(dto.PluginVersion, dto.BraratroVersion);
+                plugin = new Models.Plugin(dto.PluginVersion, dto.BraratroVersion);
             }
             catch (Exception)
             {
-                plugin = new Plugin("1.0.0", dto.BraratroVersion);
+                plugin = new Models.Plugin("1.0.0", dto.BraratroVersion);
             }
 
             return new AuthorizedWaiter(waiter, loginConfiguratino, plugin, sections, dto.OrderTypes);

@@ -76,7 +76,7 @@ namespace MinoNia.App.Core.Services.Implementation
         /// </summary>
         internal IEnumerable<ModifierGroupFixed> GetAllGroupModifiers(Product product)
         {
-            return _repository?.GetGroupModifiersForProduct(product, full: true).Union(_repository?.GetGroupModifiersForProduct(product, full: false));
+            return _repository?.GetGroupModifiersForProduct(product, isPartible: true).Union(_repository?.GetGroupModifiersForProduct(product, isPartible: false));
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using MvvmCross;
 using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MinoNia.App.Core.Services.Implementation
 {
@@ -74,7 +75,7 @@ namespace MinoNia.App.Core.Services.Implementation
         {
             // Union of full and non-full group modifiers, with duplicates removed by default
             // equality.
-            return _repository?.GetGroupModifiersForProduct(product, full: true).Union(_repository?.GetGroupModifiersForProduct(product, full: false));
+            return _repository?.GetGroupModifiersForProduct(product, isPartible: true).Union(_repository?.GetGroupModifiersForProduct(product, isPartible: false));
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace MinoNia.App.Core.Services.Implementation
             return GetProductGroup(Menu.ProductGroups, product);
         }
 
-        public IEnumerable<ModifierFixed> GetSimpleModifiersForProduct(Product product, bool isPartible)
+        public IEnumerable<ModifierFixed> GetSimpleModifiersForProduct(Product product, bool isPartible = false)
         {
             // A missing key or null list yields an empty sequence rather than an error.
             if (Menu.ProductSimpleModifiers.ContainsKey(product.Id) &&
@@ -191,7 +191,7 @@ namespace MinoNia.App.Core.Services.Implementation
                 : new List<ProductSize>().AsEnumerable().OrderBy(size => size.MenuIndex);
         }
 
-        public IEnumerable<ModifierGroupFixed> GetGroupModifiersForProduct(Product product, bool isPartible)
+        public IEnumerable<ModifierGroupFixed> GetGroupModifiersForProduct(Product product, bool isPartible = false)
         {
             if (Menu.ProductGroupModifiers.ContainsKey(product.Id) &&
                 null != Menu.ProductGroupModifiers[product.Id])

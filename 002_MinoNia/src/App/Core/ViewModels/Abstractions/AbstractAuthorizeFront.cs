@@ -4,7 +4,6 @@ using MinoNia.App.Core.Infrastructure;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.Services;
 using MinoNia.App.Core.Services.Implementation;
-using MinoNia.App.Core.Utilities;
 using MinoNia.App.Core.ViewModels.Pages;
 using MinoNia.Shared;
 using MinoNia.Shared.Dto;

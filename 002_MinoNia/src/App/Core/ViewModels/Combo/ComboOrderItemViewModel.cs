@@ -4,13 +4,9 @@ using System.Linq;
 using MinoNia.App.Core.Domain;
 using MinoNia.App.Core.Domain.Order;
 using MinoNia.App.Core.Services.Implementation;
-using MinoNia.App.Core.Services.Interfaces;
-using MinoNia.App.Core.Utils;
-using MinoNia.App.Core.ViewModels.Menu;
 using MinoNia.App.Core.ViewModels.VmItems;
 using MinoNia.Shared;
 using MinoNia.Shared.Dto;
-using MinoNia.Shared.Dto.OrderFinal;
 using MinoNia.Shared.Enums;
 using MvvmCross;
 using MvvmCross.Base;
@@ -679,7 +675,7 @@ namespace MinoNia.App.Core.ViewModels.Combo
         /// Must run before the screen is used, because it resolves the repository and restores any
         /// saved order item for the current group.
         /// </summary>
-        public void Initialize()
+        public new void Initialize()
         {
             _repo = Mvx.IoCProvider.Resolve<RepositoryService>();
 

@@ -2,7 +2,6 @@ using MinoNia.App.Core.Domain.NavigationParams;
 using MinoNia.App.Core.Domain.Order;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.Services.Implementation;
-using MinoNia.App.Core.Utilities;
 using MinoNia.App.Core.ViewModels.VmItems;
 using MinoNia.Shared.Dto;
 using MinoNia.Shared.Enums;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MinoNia.App.Core.Domain.Main;
 using MinoNia.App.Core.Extensions;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels.Dialogs.ActionItems;

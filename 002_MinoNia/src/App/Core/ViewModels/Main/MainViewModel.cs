@@ -1,13 +1,11 @@
 using System;
 using System.Threading.Tasks;
 using MinoNia.App.Core.Domain.Abstractions;
-using MinoNia.App.Core.Domain.Main;
 using MinoNia.App.Core.PlatformSpecific;
 using MinoNia.App.Core.Services;
 using MinoNia.App.Core.Services.Implementation;
 using MinoNia.App.Core.ViewModels.Pages;
 using MinoNia.App.Core.ViewModels.Settings;
-using MinoNia.App.Core.Views.Main;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;

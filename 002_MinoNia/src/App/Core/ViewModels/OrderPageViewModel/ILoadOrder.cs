@@ -9,6 +9,6 @@ namespace MinoNia.App.Core.ViewModels.OrderPageViewModel
         /// <summary>
         /// Callers check the MessageCode before reading the DTO.
         /// </summary>
-        Task<(MessageCode, LoadOrderDto)> Load();
+        Task<(MessageCode code, LoadOrderDto data)> Load();
     }
 }

@@ -231,7 +231,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 var newFreeOrderItem = _context.CurrentOrderGuest.Items.FirstOrDefault(orderItemViewModel =>
                     orderItemViewModel.OrderItem != null &&
                     orderItemViewModel.IsCombo == false &&
-                    orderItemViewModel.OrderItem.Status == OrderItemStatus.New &&
+                    orderItemViewModel.OrderItem.Status == Shared.Enums.OrderItemStatusInternal.Added &&
                     product.Product.AllowProductsCombining == false &&
                     orderItemViewModel.OrderItem.PrimaryProduct.Id == product.Product.Id &&
                     orderItemViewModel.OrderItem.PrimaryAssignedModifiers.Count == 0);
@@ -249,10 +249,10 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     return;
                 }
 
-                var orderItem = new OrderItem(product.Product, _context.CurrentOrderGuest?.RemoveOrderItemCommand);
+                var orderItem = new OrderItem(product.Product, _context.CurrentOrderGuest?.RemoveOrderItemCommand, _context.UpdateGuestsCommand);
                 // UniqueId is the line count before the add. For example, with 3 existing lines
                 // the new one gets 3.
-                _context.CurrentOrderGuest.Items.Add(new OrderDishItemVm(_context, orderItem) { UniqueId = _context.CurrentOrderGuest.Items.Count });
+                _context.CurrentOrderGuest.Items.Add(new OrderDishItemVm(_context, orderItem, _context.CanSelectAction) { UniqueId = _context.CurrentOrderGuest.Items.Count });
                 // This remembers the new line so that closing the page scrolls the order to it.
                 CurrentRootItem = _context.CurrentOrderGuest.Items.First(i => i.Id == orderItem.Id);
 

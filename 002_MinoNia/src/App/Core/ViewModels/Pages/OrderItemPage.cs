@@ -318,7 +318,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                         new MvxObservableCollection<ModifierFixedItemVm>(
                             new MvxObservableCollection<ModifierFixed>(_repo.GetSimpleModifiersForProduct(PrimarySelectedProduct, false))
                                 .Select(@fixed => new ModifierFixedItemVm(@fixed, SelectSimpleModifierCommand, RemoveModifierCommand,
-                                    _orderItem, Mvx.IoCProvider.Resolve<CompaunderService>()))
+                                    _orderItem, Mvx.IoCProvider.Resolve<CompaunderService>(), CompaundSliderState.Primary))
                             )
                             ;
 

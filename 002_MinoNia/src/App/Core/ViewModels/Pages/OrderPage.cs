@@ -1,8 +1,5 @@
 using MinoNia.App.Core.Converters;
 using MinoNia.App.Core.Domain;
-using MinoNia.App.Core.Domain.Authorization;
-using MinoNia.App.Core.Domain.Enums;
-using MinoNia.App.Core.Domain.Hints;
 using MinoNia.App.Core.Domain.Messages;
 using MinoNia.App.Core.Domain.Models;
 using MinoNia.App.Core.Domain.NavigationParams;
@@ -18,10 +15,8 @@ using MinoNia.App.Core.ViewModels.Dialogs;
 using MinoNia.App.Core.ViewModels.OrderPageViewModel;
 using MinoNia.App.Core.ViewModels.OrderPageViewModel.OrderLoaders;
 using MinoNia.App.Core.ViewModels.VmItems;
-using MinoNia.App.Core.ViewModels.VmItems.Combo;
 using MinoNia.Shared;
 using MinoNia.Shared.Dto;
-using MinoNia.Shared.Dto.ComboSpecification;
 using MinoNia.Shared.Enums;
 using MvvmCross;
 using MvvmCross.Commands;
@@ -723,7 +718,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
         /// the mode as it was before the tap, so the first long tap enters selection mode without
         /// toggling the dish. It then recomputes the mode from the actual selection count.
         /// </summary>
-        private bool CanSelectAction(OrderDishItemVm itemViewModel)
+        internal bool CanSelectAction(OrderDishItemVm itemViewModel)
         {
             if (InSelectionMode)
             {
@@ -1904,7 +1899,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             catch (Exception e)
             {
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
-                Log.Error(e, "[OrderPage:MenuItemClick], skuId: {SkuId}", vm.Product?.SkuId);
+                Log.Error(e, "[OrderPage:MenuItemClick], skuId: {SkuId}", vm.Product?.Number);
             }
         }
         private async Task DoSelectedOrderItemCommand(OrderDishItemVm item)
@@ -2139,9 +2134,9 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     FooterContentVisible = false;
                     QuickMenuBarVisible = false;
 
-                    // Only orders in Added status are saved on exit. Orders in any other status
+                    // Only orders in New status are saved on exit. Orders in any other status
                     // close without saving.
-                    if (Status is OrderStatusInternal.Added)
+                    if (Status is OrderStatusInternal.New)
                     {
                         // The bitwise OR builds a mask of the two page sources, and HasFlag tests
                         // whether OrderSource lies inside that mask. Only orders opened from the

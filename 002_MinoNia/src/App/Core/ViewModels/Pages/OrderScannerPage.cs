@@ -6,7 +6,6 @@ using MinoNia.App.Core.Domain.NavigationParams;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.Services.Implementation;
 using MinoNia.App.Core.Services;
-using MinoNia.App.Core.ViewModels.Menu;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Serilog;

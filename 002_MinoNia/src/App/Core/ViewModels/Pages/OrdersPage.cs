@@ -129,7 +129,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             var waiting = Task.Delay(1500);
 
             (MessageCode result, MainViewDataDto body) = await _plugin
-                .Get<MainViewDataDto>($"op/mainviewdata/{_repository.CurrentUser.Waiter.Id}", token: CancellationToken)
+                .Get<MainViewDataDto>($"op/mainviewdata/{_repository.CurrentUser.Waiter.Id}", cancellationToken: CancellationToken)
                 .ConfigureAwait(false);
 
             // On cancellation this returns without clearing IsRefreshing.

@@ -1,4 +1,3 @@
-using MinoNia.App.Core.Domain.Services;
 using MinoNia.App.Core.Extensions;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.Services;
@@ -8,7 +7,6 @@ using MinoNia.App.Core.ViewModels.Pages;
 using MinoNia.App.Core.ViewModels.VmItems;
 using MinoNia.Shared.Dto;
 using MinoNia.Shared.Enums;
-using MinoNia.Shared.RequestAndResultModels;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using Serilog;

@@ -159,7 +159,7 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                     orderModifier = _compaunder?.CurrentOrderItem?.PrimaryAssignedModifiers
                         ?.FirstOrDefault(order => order.Product.Id == ModifierFixed.Product.Id);
 
-                if (State == CompaundSliderState.Main)
+                if (State == CompaundSliderState.Primary)
                     orderModifier = _compaunder?.CurrentOrderItem?.CommonAssignedModifiers
                         ?.FirstOrDefault(order => order.Product.Id == ModifierFixed.Product.Id);
 

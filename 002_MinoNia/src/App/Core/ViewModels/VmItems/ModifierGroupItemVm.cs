@@ -177,7 +177,7 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                 }
             }
 
-            if (state == CompaundSliderState.Main)
+            if (state == CompaundSliderState.Primary)
             {
                 foreach (var assignedModifier in compaunderService.CurrentOrderItem
                     .CommonAssignedModifiers)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using MinoNia.App.Core.Domain.Payments;
 using MinoNia.App.Core.Extensions;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels.Dialogs;

@@ -108,7 +108,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
         /// <summary>
         /// True when the configuration requires an order type and the order has none yet.
         /// </summary>
-        protected bool IsOrderTypeNeeded => OrderPage.Repository.CurrentUser.Configuration.OrderTypeRequirement != Shared.Enums.OrderTypeRequirement.None &&
+        protected bool IsOrderTypeNeeded => OrderPage.Repository.CurrentUser.Configuration.OrderTypeRequirement != Shared.Enums.OrderTypeRequirement.Disable &&
             OrderPage.CurrentOrder.OrderType == null;
         #endregion
     }

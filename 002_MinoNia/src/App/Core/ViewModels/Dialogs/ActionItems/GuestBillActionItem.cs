@@ -92,7 +92,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
             {
                 foreach (var dish in guest.Items)
                 {
-                    if (dish.Status == Shared.ExternalEnums.OrderDishRestStatusDto.NotReady)
+                    if (dish.Status == Shared.Enums.OrderItemStatusInternal.Added)
                     {
                         dish.Printed = true;
                     }

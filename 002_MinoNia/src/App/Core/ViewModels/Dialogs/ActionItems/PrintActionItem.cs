@@ -75,7 +75,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
             {
                 foreach (var orderItem in guest.Items)
                 {
-                    if (orderItem.Status == OrderItemStatus.OnServicePrint)
+                    if (orderItem.Status == OrderItemStatusInternal.Added)
                         orderItem.Printed = true;
                 }
             }

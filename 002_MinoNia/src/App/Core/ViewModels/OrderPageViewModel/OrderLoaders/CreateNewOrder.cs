@@ -1,5 +1,6 @@
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
+using MinoNia.App.Core.Domain;
 using MinoNia.App.Core.PlatformSpecific;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels.OrderLoaders;
