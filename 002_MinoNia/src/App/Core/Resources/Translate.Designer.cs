@@ -1097,6 +1097,18 @@ namespace MinoNia.App.Core.Resources {
             }
         }
         
+        public static string text_amount_maximum_warning {
+            get {
+                return ResourceManager.GetString("text_amount_maximum_warning", resourceCulture);
+            }
+        }
+        
+        public static string text_amount_minimum_warning {
+            get {
+                return ResourceManager.GetString("text_amount_minimum_warning", resourceCulture);
+            }
+        }
+        
         public static string time_to_serve {
             get {
                 return ResourceManager.GetString("time_to_serve", resourceCulture);
