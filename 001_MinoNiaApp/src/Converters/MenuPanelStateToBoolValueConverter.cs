@@ -6,13 +6,13 @@ using MvvmCross.Converters;
 namespace MinoNia.App.Converters
 {
     /// <summary>
-    /// Inverted: true for every panel state except Opened.
+    /// Inverted: true for every panel state except Menu.
     /// </summary>
     public class MenuPanelStateToBoolValueConverter:MvxValueConverter<MenuPanelState,bool>
     {
         protected override bool Convert(MenuPanelState value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value == MenuPanelState.Opened)
+            if (value == MenuPanelState.Menu)
                 return false;
             return true;
         }

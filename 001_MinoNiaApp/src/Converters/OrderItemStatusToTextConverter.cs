@@ -16,15 +16,15 @@ namespace MinoNia.App.Converters
         {
             switch (value)
             {
-                case OrderItemStatusInternal.OnKitchen:
+                case OrderItemStatusInternal.PrintedNotCooking:
                     return Translate.on_kitchen.ToLower();
-                case OrderItemStatusInternal.Cooking:
+                case OrderItemStatusInternal.CookingStarted:
                     return Translate.preparing.ToLower();
-                case OrderItemStatusInternal.Ready:
+                case OrderItemStatusInternal.CookingCompleted:
                     return Translate.ready.ToLower();
                 case OrderItemStatusInternal.Served:
                     return Translate.served.ToLower();
-                // None and any other status give an empty label.
+                // Added and any other status give an empty label.
                 default:
                     return string.Empty;
             }

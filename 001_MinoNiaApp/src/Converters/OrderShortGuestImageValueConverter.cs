@@ -2,7 +2,6 @@ using System;
 using MvvmCross.IoC;
 using MvvmCross.Converters;
 using System.Globalization;
-using MinoNia.App.Core.Services.Interfaces;
 using MinoNia.Shared.Enums;
 using Android.Graphics.Drawables;
 using AndroidX.Core.Content;

@@ -16,20 +16,20 @@ namespace MinoNia.App.Converters
         {
             switch (value)
             {
-            case OrderStatusVisual.None:
+            case OrderStatusVisual.Free:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_None);
-            case OrderStatusVisual.IsNotPrinted:
+            case OrderStatusVisual.HasNotPrintedProducts:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_IsNotPrinted);
-            case OrderStatusVisual.WaitingForCooking:
+            case OrderStatusVisual.AllProductsPrinted:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_WaitingForCooking);
             // The taken-to-cooking state reuses the cooking card drawable.
             case OrderStatusVisual.IsTakenToCooking:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_Cooking);
             case OrderStatusVisual.IsPrintedOnBar:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_PrintedOnBar);
-            case OrderStatusVisual.IsReadyToServe:
+            case OrderStatusVisual.HasCompletedProducts:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_ReadyToServe);
-            case OrderStatusVisual.Served:
+            case OrderStatusVisual.AllProductsServed:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.card_layout_state_Served);
             // Unknown states fall back to the served card, so a new enum value still gets a
             // background.

@@ -24,7 +24,7 @@ namespace MinoNia.App.Converters
             {
                        // Before the item is sent, drinks show their total price (amount times
                        // price) and other items show their course name.
-                       case OrderItemStatusInternal.None:
+                       case OrderItemStatusInternal.Added:
                            result = value.Course==OrderItemCourseInternal.Drink
                                ? $"{OrderDishItemVm.ConvertDecimalToMoneyString(value.Amount*value.Price)} " +
                                  $"{Mvx.IoCProvider.Resolve<RepositoryService>().CurrentUser.Configuration.CurrencySymbol}"
@@ -32,18 +32,18 @@ namespace MinoNia.App.Converters
                            break;
                         // On the kitchen, drinks show the time since cooking started, while dishes
                         // still show the course.
-                        case OrderItemStatusInternal.OnKitchen:
+                        case OrderItemStatusInternal.PrintedNotCooking:
                            result = value.Course==OrderItemCourseInternal.Drink
                                ?  OrderDishItemVm.GetTimespanAsMinutesString((TimeSpan) (DateTime.Now -
                                                                                          value.CookingStartTime))
                                : value.Course.ToHumanText();
                            break;
                        // Cooking and ready items show the minutes elapsed since cooking started.
-                       case OrderItemStatusInternal.Cooking:
+                       case OrderItemStatusInternal.CookingStarted:
                             result =  OrderDishItemVm.GetTimespanAsMinutesString((TimeSpan) (DateTime.Now -
                                                                                              value.CookingStartTime));
                            break;
-                       case OrderItemStatusInternal.Ready:
+                       case OrderItemStatusInternal.CookingCompleted:
                               result =  OrderDishItemVm.GetTimespanAsMinutesString((TimeSpan) (DateTime.Now -
                                                                                                value.CookingStartTime));
                            break;

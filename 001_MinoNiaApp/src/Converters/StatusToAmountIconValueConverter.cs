@@ -12,7 +12,7 @@ namespace MinoNia.App.Converters
      {
          protected override string Convert(OrderItemStatusInternal value, Type targetType, object parameter, CultureInfo culture)
          {
-             if(value == OrderItemStatusInternal.None)
+             if(value == OrderItemStatusInternal.Added)
                  return "ic_amout_dec";
              return "ic_plus_amount";
          }

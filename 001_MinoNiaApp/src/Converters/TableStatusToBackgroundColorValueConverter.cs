@@ -16,19 +16,19 @@ namespace MinoNia.App.Converters
         {
             switch (value)
             {
-            case OrderStatusVisual.None:
+            case OrderStatusVisual.Free:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.none_state);
-            case OrderStatusVisual.IsNotPrinted:
+            case OrderStatusVisual.HasNotPrintedProducts:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.is_not_printed_state);
-            case OrderStatusVisual.WaitingForCooking:
+            case OrderStatusVisual.AllProductsPrinted:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.waiting_for_cooking_state);
             case OrderStatusVisual.IsTakenToCooking:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.cooking_state);
             case OrderStatusVisual.IsPrintedOnBar:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.printed_on_bar_state);
-            case OrderStatusVisual.IsReadyToServe:
+            case OrderStatusVisual.HasCompletedProducts:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.ready_to_serve_state);
-            case OrderStatusVisual.Served:
+            case OrderStatusVisual.AllProductsServed:
                 return ContextCompat.GetDrawable(Platform.AppContext, Resource.Drawable.served_state);
             // Unknown states fall back to the served background.
             default:

@@ -65,7 +65,7 @@ namespace MinoNia.App.CustomBindings
             // Both branches pick the same sizes, so the drink and status test currently changes
             // nothing.
             if (_rootItem?.Course == OrderItemCourseInternal.Drink 
-                && _rootItem?.Status != OrderItemStatusInternal.Ready 
+                && _rootItem?.Status != OrderItemStatusInternal.CookingCompleted 
                 && _rootItem?.Status != OrderItemStatusInternal.Served)
             {
                 // Size steps down with length: up to 6 characters gives 18sp, 7 gives 16sp, 8 or

@@ -28,23 +28,23 @@ namespace MinoNia.App.Services
 				// With ResponseHeadersRead the body is still unread on return, so the caller owns
 				// and must dispose the response.
 				var response = await _httpClient.SendAsync(httpRequest, httpCompletionOption, timeout);
-				return (MessageCode.ServerResponseReceived, response);
+				return (MessageCode.Ok, response);
 			}
 			catch (UnknownHostException e)
 			{
 				Crashes.TrackError(e);
 				// Every failure code is returned with a null response.
-				return (MessageCode.HostNotFound, null);
+				return (MessageCode.DomainNameError, null);
 			}
 			catch (ConnectException e)
 			{
 				Crashes.TrackError(e);
-				return (MessageCode.NoLocalNetworkConnection, null);
+				return (MessageCode.ConnectionWasNotEstablished, null);
 			}
 			catch (NoRouteToHostException e)
 			{
 				Crashes.TrackError(e);
-				return (MessageCode.HostNotResponding, null);
+				return (MessageCode.NoRouteToHost, null);
 			}
 		}
 	}

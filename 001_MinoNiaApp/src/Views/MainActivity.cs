@@ -14,7 +14,6 @@ using AndroidX.DrawerLayout.Widget;
 using Firebase.Messaging;
 using Google.Android.Material.Navigation;
 using MinoNia.App.Core.Domain.Models;
-using MinoNia.App.Core.Domain.Protocol;
 using MinoNia.App.Core.Services;
 using MinoNia.App.Core.ViewModels.Main;
 using MinoNia.App.Extensions;

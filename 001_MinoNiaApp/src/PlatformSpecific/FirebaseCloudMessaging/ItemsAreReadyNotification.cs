@@ -91,8 +91,8 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
                             {
                                 foreach (var guest in items)
                                     for (byte i = 0; i < guest.Items.Count; i++)
-                                        if (guest.Items[i].Status == OrderItemStatusInternal.Sent)
-                                            guest.Items[i].Status = OrderItemStatusInternal.Ready;
+                                        if (guest.Items[i].Status == OrderItemStatusInternal.CookingStarted)
+                                            guest.Items[i].Status = OrderItemStatusInternal.CookingCompleted;
                             }
                             else
                             {
@@ -102,9 +102,9 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
 
                                     for (byte i = 0; i < guest.Items.Count; i++)
                                         if (guest.Items[i].Name == title &&
-                                            guest.Items[i].Status == OrderItemStatusInternal.Sent)
+                                            guest.Items[i].Status == OrderItemStatusInternal.CookingStarted)
                                         {
-                                            guest.Items[i].Status = OrderItemStatusInternal.Ready;
+                                            guest.Items[i].Status = OrderItemStatusInternal.CookingCompleted;
                                             isMarked = true;
                                             break;
                                         }

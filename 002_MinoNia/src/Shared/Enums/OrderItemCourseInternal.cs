@@ -9,6 +9,11 @@ namespace MinoNia.Shared.Enums
         Default,
         Second,
         Third,
-        Fourth
+        Fourth,
+        /// <summary>
+        /// A drink line: the Android UI shows its total instead of a course name, and its time
+        /// on the kitchen.
+        /// </summary>
+        Drink
     }
 }

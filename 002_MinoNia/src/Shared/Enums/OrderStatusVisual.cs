@@ -19,6 +19,12 @@ namespace MinoNia.Shared.Enums
         /// Free is marked ProtoIgnore and is not part of the protobuf contract, so it is used only
         /// on the client side.
         /// </summary>
-        [ProtoIgnore] Free = 6
+        [ProtoIgnore] Free = 6,
+        /// <summary>
+        /// Kitchen states that the Android UI colours its own way: cooking has started, or the
+        /// order is printed on the bar.
+        /// </summary>
+        [ProtoEnum] IsTakenToCooking = 7,
+        [ProtoEnum] IsPrintedOnBar = 8
     }
 }

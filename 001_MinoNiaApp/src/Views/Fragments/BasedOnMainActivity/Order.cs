@@ -173,8 +173,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             if (_searchLayout.Visibility == ViewStates.Visible)
             {
                 CleanSearch(true);
-                if (ViewModel.MenuState == MenuStates.Category || ViewModel.MenuState == MenuStates.Group ||
-                    ViewModel.MenuState == MenuStates.Favourite)
+                if (ViewModel.MenuState == MenuStates.QuickFirstSection || ViewModel.MenuState == MenuStates.QuickSecondSection ||
+                    ViewModel.MenuState == MenuStates.QuickThirdSection)
                 {
                     ViewModel.QuickMenuBarVisible = true;
                 }
@@ -198,8 +198,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             {
                 HideSearchLayout();
                 CleanSearch(true);
-                if (ViewModel.MenuState == MenuStates.Category || ViewModel.MenuState == MenuStates.Group ||
-                    ViewModel.MenuState == MenuStates.Favourite)
+                if (ViewModel.MenuState == MenuStates.QuickFirstSection || ViewModel.MenuState == MenuStates.QuickSecondSection ||
+                    ViewModel.MenuState == MenuStates.QuickThirdSection)
                 {
                     ViewModel.QuickMenuBarVisible = true;
                 }
@@ -252,7 +252,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                         ViewModel.InSelectionMode = false;
                         var lastMenuCache = new List<MvxObservableCollection<MenuItemVm>>(ViewModel.NavigationStack) { ViewModel.MenuItems };
                         ViewModel.LastMenuState = ViewModel.MenuState;
-                        ViewModel.MenuState = MenuStates.Search;
+                        ViewModel.MenuState = MenuStates.SearchSection;
                         if (ViewModel.FooterContentVisible == false)
                         {
                             ViewModel.FooterContentVisible = true;
@@ -261,7 +261,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                         ViewModel.HaveQuickMenuError = false;
                         ViewModel.LastMenuCache = lastMenuCache;
                         ViewModel.SearchQuery = string.Empty;
-                        ViewModel.MenuState = MenuStates.Search;
+                        ViewModel.MenuState = MenuStates.SearchSection;
                         _searchLayout.Visibility = ViewStates.Visible;
                         _titleLayout.Visibility = ViewStates.Gone;
                         ViewModel.GuestLinkedIconVisibility = false;
@@ -333,7 +333,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 Mvx.IoCProvider.Resolve<IMvxMessenger>()
                     .SubscribeOnMainThread<CleanSearchIfNeededMessage>(message =>
                     {
-                        if (ViewModel.MenuState == MenuStates.Search)
+                        if (ViewModel.MenuState == MenuStates.SearchSection)
                             CleanSearch(true);
                     });
 
@@ -402,9 +402,9 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 _orderFooterContent.LayoutParameters = new LinearLayout.LayoutParams(
                     _orderFooterContent.LayoutParameters.Width,
                     Resources.GetDimensionPixelSize(Resource.Dimension.order_footer_height));
-                // If no state was saved before search (None), the screen falls back to the quick
+                // If no state was saved before search (Collapsed), the screen falls back to the quick
                 // menu.
-                ViewModel.MenuState = (ViewModel.LastMenuState == MenuStates.None) ? MenuStates.QuickMenu : ViewModel.LastMenuState;
+                ViewModel.MenuState = (ViewModel.LastMenuState == MenuStates.Collapsed) ? MenuStates.QuickFirstSection : ViewModel.LastMenuState;
                 ViewModel.OpenLastCommand.Execute();
                 // An empty restored menu is shown as a quick menu error.
                 ViewModel.HaveQuickMenuError = ViewModel.MenuItems.Count == 0;
@@ -506,8 +506,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                         Resources.GetDimensionPixelSize(Resource.Dimension.order_footer_height));
                     CleanSearch(false);
 
-                    if (ViewModel.MenuState == MenuStates.Category || ViewModel.MenuState == MenuStates.Group ||
-                        ViewModel.MenuState == MenuStates.Favourite)
+                    if (ViewModel.MenuState == MenuStates.QuickFirstSection || ViewModel.MenuState == MenuStates.QuickSecondSection ||
+                        ViewModel.MenuState == MenuStates.QuickThirdSection)
                     {
                         ViewModel.QuickMenuBarVisible = true;
                     }
@@ -553,14 +553,14 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             if (_searchLayout.Visibility == ViewStates.Visible)
             {
                 HideSearchLayout();
-                // MenuState is set to None before the check below. Because of that, the quick menu
+                // MenuState is set to Collapsed before the check below. Because of that, the quick menu
                 // bar branch cannot match after this assignment.
-                ViewModel.MenuState = MenuStates.None;
+                ViewModel.MenuState = MenuStates.Collapsed;
                 ViewModel.FooterContentVisible = false;
                 CleanSearch(false);
 
-                if (ViewModel.MenuState == MenuStates.Category || ViewModel.MenuState == MenuStates.Group ||
-                    ViewModel.MenuState == MenuStates.Favourite)
+                if (ViewModel.MenuState == MenuStates.QuickFirstSection || ViewModel.MenuState == MenuStates.QuickSecondSection ||
+                    ViewModel.MenuState == MenuStates.QuickThirdSection)
                 {
                     ViewModel.QuickMenuBarVisible = true;
                 }
@@ -608,7 +608,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 {
                     // Before the amount dialog opens, search is closed and the previous menu is
                     // restored.
-                    if (ViewModel.MenuState == MenuStates.Search)
+                    if (ViewModel.MenuState == MenuStates.SearchSection)
                     {
                         CleanSearch(true);
                     }

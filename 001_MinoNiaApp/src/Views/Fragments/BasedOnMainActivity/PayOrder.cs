@@ -91,7 +91,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         private void PayClick(object? sender, EventArgs e)
         {
             var tap2goItems = ViewModel.Payments.Where(x => 
-                x.PaymentType.Kind == PaymentTypeDto.PaymentTypeKind.Card 
+                x.PaymentType.Kind == PaymentTypeDto.PaymentTypeKind.BankCard 
                 && x.Sum > 0
                 && x.Name.ToLower().Contains("tap2go")
                 ).ToList();
