@@ -37,7 +37,12 @@ namespace MvvmCross.Commands
         public bool CanExecute() => CanExecute(null);
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
-        protected static T Cast<T>(object parameter) => parameter is T value ? value : default;
+        /// <summary>A parameter of another simple type is converted, as a bound text would be.</summary>
+        protected static T Cast<T>(object parameter) =>
+            parameter is T value ? value
+            : parameter is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T))
+                ? (T)Convert.ChangeType(parameter, typeof(T), System.Globalization.CultureInfo.InvariantCulture)
+                : default;
     }
 
     public class MvxCommand : MvxCommandBase

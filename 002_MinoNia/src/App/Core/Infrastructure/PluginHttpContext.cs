@@ -15,7 +15,7 @@ namespace MinoNia.App.Core.Infrastructure
     /// </summary>
     public sealed class PluginHttpContext : HttpContext, IPluginHttpContext
     {
-        private readonly string _demoUrl = "https://demo.restaurant-app.example:443";
+        private readonly string _demoUrl = Environment.GetEnvironmentVariable("MINONIA_DEMO_URL") ?? "https://demo.restaurant-app.example:443";
 
         public string BaseUrl { get; private set; }
 

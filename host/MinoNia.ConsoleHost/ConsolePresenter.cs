@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using MinoNia.App.Core.ViewModels;
+using MinoNia.App.Core.ViewModels.Main;
+using MinoNia.App.Core.ViewModels.Pages;
+using MvvmCross;
+using MvvmCross.Presenters.Hints;
+using MvvmCross.ViewModels;
+using MvvmCross.Views;
+
+namespace MinoNia.ConsoleHost
+{
+    /// <summary>
+    /// Shows view models as a stack, the top one being the screen. Pages that Android shows inside
+    /// MainActivity get MainViewModel under them, opened as MainActivity opens.
+    /// </summary>
+    public class ConsolePresenter : IMvxViewPresenter
+    {
+        private static readonly HashSet<Type> _insideMain = new HashSet<Type>
+        {
+            typeof(OrdersPage), typeof(TablesPage), typeof(OrderPage), typeof(PaymentsPage),
+            typeof(GuestInfoPage), typeof(CheckinPage), typeof(OrderScannerPage)
+        };
+
+        private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
+        private readonly string _pushToken;
+
+        public ConsolePresenter(string pushToken) => _pushToken = pushToken;
+
+        /// <summary>Raised whenever a view model is shown or closed.</summary>
+        public event Action Changed;
+
+        public IReadOnlyList<IMvxViewModel> Stack
+        {
+            get { lock (_stack) return _stack.ToList(); }
+        }
+
+        public IMvxViewModel Top => Stack.LastOrDefault();
+
+        public MainViewModel Main => Stack.OfType<MainViewModel>().LastOrDefault();
+
+        public async Task Show(IMvxViewModel viewModel)
+        {
+            if (_insideMain.Contains(viewModel.GetType()) && Main == null) await OpenMain();
+            lock (_stack) _stack.Add(viewModel);
+            Changed?.Invoke();
+        }
+
+        /// <summary>What MainActivity.OnCreate does: the printer check and the push registration.</summary>
+        private async Task OpenMain()
+        {
+            var main = Mvx.IoCProvider.IoCConstruct<MainViewModel>();
+            main.Prepare();
+            await main.Initialize();
+            if (main.Repository?.CurrentUser == null) return;
+            lock (_stack) _stack.Add(main);
+            main.ViewAppearing();
+            main.ViewAppeared();
+            main.CheckBluetoothPrinterConnection();
+            var waiter = main.Repository.CurrentUser.Waiter;
+            _ = Task.Run(() => main.PushNotifications.Subscribe(waiter, _pushToken));
+        }
+
+        /// <summary>Closing MainViewModel closes what is shown inside it too.</summary>
+        public Task Close(IMvxViewModel viewModel)
+        {
+            List<IMvxViewModel> above;
+            bool uncovers;
+            lock (_stack)
+            {
+                var index = _stack.LastIndexOf(viewModel);
+                if (index < 0) return Task.CompletedTask;
+                var count = viewModel is MainViewModel ? _stack.Count - index : 1;
+                uncovers = index + count == _stack.Count;
+                above = _stack.GetRange(index + 1, count - 1);
+                _stack.RemoveRange(index, count);
+            }
+            if (viewModel is ICancellationTokenViewModel cancellable) cancellable.CancelToken();
+            Finish(above);
+            if (uncovers) Resumed();
+            else Changed?.Invoke();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Back to the root page (the first page inside MainActivity, or the first screen), or the
+        /// two pops the app asks for: to MainViewModel, which logs off, and to OrderPage.
+        /// </summary>
+        public Task<bool> ChangePresentation(MvxPresentationHint hint)
+        {
+            switch (hint)
+            {
+                case MvxPopToRootPresentationHint _:
+                    List<IMvxViewModel> popped;
+                    lock (_stack)
+                    {
+                        var main = _stack.FindLastIndex(vm => vm is MainViewModel);
+                        var root = Math.Min(main + 1, _stack.Count - 1);
+                        popped = _stack.Skip(root + 1).ToList();
+                        _stack.RemoveRange(root + 1, popped.Count);
+                    }
+                    Finish(popped);
+                    if (popped.Count > 0) Resumed();
+                    return Task.FromResult(true);
+                case MvxPopPresentationHint pop when pop.ViewModelToPopTo == typeof(MainViewModel):
+                    _ = Main?.LogoffCommand.ExecuteAsync();
+                    return Task.FromResult(true);
+                case MvxPopPresentationHint pop when pop.ViewModelToPopTo == typeof(OrderPage):
+                    var top = Top;
+                    lock (_stack) _stack.Remove(top);
+                    Finish(new List<IMvxViewModel> { top });
+                    Resumed();
+                    return Task.FromResult(true);
+                default:
+                    return Task.FromResult(false);
+            }
+        }
+
+        /// <summary>Views that go away without a close from their view model: they end as closed.</summary>
+        private static void Finish(IEnumerable<IMvxViewModel> viewModels)
+        {
+            foreach (var viewModel in viewModels.Reverse())
+            {
+                if (viewModel is ICancellationTokenViewModel cancellable) cancellable.CancelToken();
+                viewModel.ViewDisappeared();
+                viewModel.ViewDestroy();
+                (viewModel as IMvxClosingWithResult)?.CloseCompletionSource?.TrySetResult(null);
+            }
+        }
+
+        /// <summary>The screen that is uncovered appears again.</summary>
+        private void Resumed()
+        {
+            Changed?.Invoke();
+            var top = Top;
+            top?.ViewAppearing();
+            top?.ViewAppeared();
+        }
+    }
+}
