@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using MinoNia.App.Core.Resources;
+using MinoNia.App.Core.ViewModels.Pages;
+using MinoNia.ConsoleHost;
+
+namespace MinoNia.Tests
+{
+    /// <summary>The replacement restaurant server, started on a free loopback port.</summary>
+    public sealed class Server : IDisposable
+    {
+        private readonly Process _process;
+        private static readonly HttpClient _http = new HttpClient();
+
+        public Server()
+        {
+            Folder = Directory.CreateTempSubdirectory("minonia-server").FullName;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+            listener.Stop();
+            var build = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent!;
+            var root = build.Parent!.Parent!.Parent!.Parent!.FullName;
+            var start = new ProcessStartInfo("dotnet", $"{Path.Combine(root, "stubs", "RestaurantServer", "bin", build.Name, "net10.0", "RestaurantServer.dll")} --urls {Url}")
+            {
+                WorkingDirectory = Folder,
+                RedirectStandardOutput = true,
+                Environment = { ["RESTAURANT_BILLS"] = Path.Combine(Folder, "bills"), ["Logging__LogLevel__Default"] = "Warning" }
+            };
+            _process = Process.Start(start)!;
+            _process.BeginOutputReadLine();
+            for (var tries = 0; ; tries++)
+            {
+                try
+                {
+                    if (_http.GetAsync(Url + "/api/op/getTerminalInfo").Result.IsSuccessStatusCode) break;
+                }
+                catch (AggregateException) when (tries < 300)
+                {
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        public string Url { get; }
+        public string Folder { get; }
+
+        /// <summary>One of the replacement's own steps, such as the kitchen finishing an order.</summary>
+        public async Task<string> Step(string path, HttpMethod method = null) =>
+            await (await _http.SendAsync(new HttpRequestMessage(method ?? HttpMethod.Post, Url + "/replacement/" + path))).Content.ReadAsStringAsync();
+
+        public void Dispose()
+        {
+            _process.Kill(true);
+            _process.Dispose();
+        }
+    }
+
+    /// <summary>The app, joined as the console host joins it, against a server.</summary>
+    public class App
+    {
+        private App(ConsolePresenter presenter, string folder)
+        {
+            Presenter = presenter;
+            Folder = folder;
+        }
+
+        public ConsolePresenter Presenter { get; }
+        public string Folder { get; }
+        public string PrinterFile => Path.Combine(Folder, "printer.bin");
+
+        public static async Task<App> Start(Server server, Action<string> before = null)
+        {
+            var folder = Directory.CreateTempSubdirectory("minonia-app").FullName;
+            Environment.SetEnvironmentVariable("MINONIA_PREFERENCES_DIR", folder);
+            Environment.SetEnvironmentVariable("MINONIA_DEMO_URL", server.Url);
+            Environment.SetEnvironmentVariable("MINONIA_PUSH_URL", server.Url + "/api/notifications/");
+            Translate.Culture = null;
+            before?.Invoke(folder);
+            var presenter = new ConsolePresenter("test-push-token");
+            var app = new App(presenter, folder);
+            await HostSetup.Start(presenter, app.PrinterFile);
+            return app;
+        }
+
+        /// <summary>Waits until the screen is a T (and meets the condition).</summary>
+        public async Task<T> Screen<T>(Func<T, bool> until = null) where T : class
+        {
+            for (var waited = 0; waited < 15000; waited += 50)
+            {
+                if (Presenter.Top is T screen && (until == null || until(screen))) return screen;
+                await Task.Delay(50);
+            }
+            throw new TimeoutException($"{typeof(T).Name} not shown; the screens are {string.Join(", ", Presenter.Stack.Select(vm => vm.GetType().Name))}");
+        }
+
+        public static async Task Until(Func<bool> condition)
+        {
+            for (var waited = 0; waited < 15000 && !condition(); waited += 50) await Task.Delay(50);
+        }
+
+        /// <summary>The demo waiter (PIN 0000) logged in, on the loaded orders list.</summary>
+        public async Task<OrdersPage> LogInDemo()
+        {
+            _ = (await Screen<BeginDemoPage>()).TryDemoCommand.ExecuteAsync();
+            return await Screen<OrdersPage>(page => !page.IsRefreshing);
+        }
+    }
+}
