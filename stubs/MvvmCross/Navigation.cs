@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross's navigation service and presenter hints (MvvmCross is not served here).
-// The service builds a view model through the container, prepares and initialises it, hands it
-// to the presenter the host implements, raises its view lifecycle, and completes a result when
+// The service builds a view model through the container, prepares it, starts its initialisation,
+// hands it to the presenter the host implements, raises its view lifecycle, and completes a result when
 // the view model is closed.
 using System;
 using System.Threading;
@@ -131,12 +131,17 @@ namespace MvvmCross.Navigation
             return result is TResult value ? value : default;
         }
 
+        /// <summary>
+        /// Initialize starts before the view is shown and runs on while it is; the navigation
+        /// ends when it has.
+        /// </summary>
         private async Task Show(IMvxViewModel viewModel)
         {
-            await viewModel.Initialize();
+            var initializing = viewModel.Initialize();
             await _presenter.Show(viewModel);
             viewModel.ViewAppearing();
             viewModel.ViewAppeared();
+            await initializing;
         }
 
         private async Task Hide(IMvxViewModel viewModel)

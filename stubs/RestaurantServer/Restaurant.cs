@@ -150,7 +150,7 @@ namespace RestaurantServer
             lock (_lock)
             {
                 if (ByToken(token) == null) return new LoadOrderDto { ErrorMessage = nameof(FrontErrors.AccessDenied) };
-                var order = _orders.FirstOrDefault(o => o.Id == orderId && o.Status != OrderStatusInternal.Deleted);
+                var order = _orders.FirstOrDefault(o => o.Id == orderId && IsOpen(o));
                 return order == null ? null : Loaded(order, menuRevision);
             }
         }

@@ -111,5 +111,31 @@ namespace MinoNia.Tests
             _ = (await Screen<BeginDemoPage>()).TryDemoCommand.ExecuteAsync();
             return await Screen<OrdersPage>(page => !page.IsRefreshing);
         }
+
+        public async Task LogIn(string pin) => _ = (await Screen<BeginDemoPage>()).Authorize(pin);
+
+        /// <summary>A new order at the table the tables page lists at that index, for that many guests.</summary>
+        public async Task<OrderPage> NewOrder(int tableIndex = 4, string guests = "2")
+        {
+            _ = (await Screen<OrdersPage>()).NewTableCommand.ExecuteAsync();
+            var tables = await Screen<TablesPage>();
+            _ = tables.OpenTableCommand.ExecuteAsync(tables.Sections[tableIndex]);
+            var count = await Screen<GuestsCountPage>();
+            foreach (var digit in guests) count.DigitClickCommand.Execute(digit.ToString());
+            count.EnterCommand.Execute();
+            return await Screen<OrderPage>(page => page.CurrentOrder != null);
+        }
+
+        /// <summary>Taps the dish of that name on the menu, from the whole menu's tiles.</summary>
+        public static Task Tap(OrderPage order, string dish) =>
+            order.MenuItemClickCommand.ExecuteAsync(order.AllCachedProductsMenuViewModels.First(item => item.Name == dish));
+
+        /// <summary>Leaves the order (saving it) and waits for the refreshed orders list.</summary>
+        public async Task<OrdersPage> Leave(OrderPage order)
+        {
+            _ = order.ExitFromOrderCommand.ExecuteAsync();
+            await Until(() => Presenter.Top is OrdersPage);
+            return await Screen<OrdersPage>(page => !page.IsRefreshing);
+        }
     }
 }
