@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using MinoNia.App.Core.Domain.Messages;
+using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels;
+using MinoNia.App.Core.ViewModels.Combo;
 using MinoNia.App.Core.ViewModels.Main;
 using MinoNia.App.Core.ViewModels.Pages;
 using MvvmCross;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.Presenters.Hints;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
@@ -26,6 +30,7 @@ namespace MinoNia.ConsoleHost
 
         private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
         private readonly string _pushToken;
+        private MvxSubscriptionToken _amountClicks;
 
         public ConsolePresenter(string pushToken) => _pushToken = pushToken;
 
@@ -44,8 +49,26 @@ namespace MinoNia.ConsoleHost
         public async Task Show(IMvxViewModel viewModel)
         {
             if (_insideMain.Contains(viewModel.GetType()) && Main == null) await OpenMain();
+            // What the Android views do to their view model as they are created.
+            if (viewModel is GuestsCountPage guestsCount) guestsCount.GuestsCount = "1";
+            if (viewModel is ComboOrderItemViewModel comboItem) comboItem.Initialize();
+            // The search box and the combo's OK button they update are the console's printed screen.
+            if (viewModel is ComboViewModel combo) combo.ChangeCollectStatusAction = () => { };
+            if (viewModel is OrderPage searchable) searchable.ClearSearchTextAction = () => { };
+            if (viewModel is OrderPage order) _amountClicks = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ItemAmountClickMessage>(message => AmountClicked(order, message));
             lock (_stack) _stack.Add(viewModel);
             Changed?.Invoke();
+        }
+
+        /// <summary>
+        /// What the order view does with a tap on a line's amount: the amount dialog for an unsent
+        /// line; for a sent one it offers to repeat the dish (OrderPage.RepeatDish).
+        /// </summary>
+        private static void AmountClicked(OrderPage order, ItemAmountClickMessage message)
+        {
+            order.CurrentRootItem = message.Item;
+            if (message.ShowRepeatDialog) Console.WriteLine($"[popup] {Translate.repeat_the_dish}: RepeatDish(CurrentRootItem)");
+            else order.ShowAmountOrderItemDialogCommand.Execute();
         }
 
         /// <summary>What MainActivity.OnCreate does: the printer check and the push registration.</summary>

@@ -121,9 +121,10 @@ namespace MinoNia.Tests
             var tables = await Screen<TablesPage>();
             _ = tables.OpenTableCommand.ExecuteAsync(tables.Sections[tableIndex]);
             var count = await Screen<GuestsCountPage>();
+            count.GuestsCount = "";
             foreach (var digit in guests) count.DigitClickCommand.Execute(digit.ToString());
             count.EnterCommand.Execute();
-            return await Screen<OrderPage>(page => page.CurrentOrder != null);
+            return await Screen<OrderPage>(page => page.CurrentOrder != null && page.AllCachedProductsMenuViewModels.Count > 0);
         }
 
         /// <summary>Taps the dish of that name on the menu, from the whole menu's tiles.</summary>

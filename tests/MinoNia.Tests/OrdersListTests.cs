@@ -109,6 +109,8 @@ namespace MinoNia.Tests
 
             _ = tables.OpenTableCommand.ExecuteAsync(tables.Sections[4]);
             var count = await app.Screen<GuestsCountPage>();
+            Assert.Equal("1", count.GuestsCount);
+            count.GuestsCount = "";
             count.DigitClickCommand.Execute("0");
             Assert.Equal("1", count.GuestsCount);
             Assert.Equal(Translate.min.ToUpper() + " 1", count.ErrorText);
