@@ -131,6 +131,21 @@ namespace MinoNia.Tests
         public static Task Tap(OrderPage order, string dish) =>
             order.MenuItemClickCommand.ExecuteAsync(order.AllCachedProductsMenuViewModels.First(item => item.Name == dish));
 
+        /// <summary>Opens the order of that number from the orders list.</summary>
+        public async Task<OrderPage> Open(int number)
+        {
+            var orders = await Screen<OrdersPage>(page => !page.IsRefreshing);
+            _ = orders.OpenOrderCommand.ExecuteAsync(orders.MainCollection.OfType<MinoNia.App.Core.ViewModels.VmItems.OrderShortItemVm>().First(o => o.Number == number));
+            return await Screen<OrderPage>(page => page.CurrentOrder?.Number == number && page.AllCachedProductsMenuViewModels.Count > 0);
+        }
+
+        /// <summary>Runs an item of the order's action sheet.</summary>
+        public async Task<MinoNia.App.Core.ViewModels.Dialogs.Actions> Actions(OrderPage order)
+        {
+            _ = order.ShowActionsCommand.ExecuteAsync();
+            return await Screen<MinoNia.App.Core.ViewModels.Dialogs.Actions>();
+        }
+
         /// <summary>Leaves the order (saving it) and waits for the refreshed orders list.</summary>
         public async Task<OrdersPage> Leave(OrderPage order)
         {
