@@ -134,10 +134,12 @@ app.MapPost("/api/notifications/unregister", async (HttpRequest request) =>
 });
 
 // The replacement's own steps, for runs and tests: the kitchen finishing an order's cooking
-// lines, the shift opening and closing, a new menu revision, and the push registrations.
+// lines, the shift opening and closing, a new menu revision, the server version told at login,
+// and the push registrations.
 app.MapPost("/replacement/kitchen/{orderId:guid}/ready", (Guid orderId) => Results.Text(restaurant.KitchenReady(orderId).ToString()));
 app.MapPost("/replacement/shift/{open:bool}", (bool open) => restaurant.ShiftOpen = open);
 app.MapPost("/replacement/menu/revision", () => restaurant.BumpMenuRevision());
+app.MapPost("/replacement/plugin-version/{version}", (string version) => restaurant.PluginVersion = version);
 app.MapGet("/replacement/push", () => Results.Text(JsonConvert.SerializeObject(restaurant.PushTokens), "application/json"));
 
 app.Run();

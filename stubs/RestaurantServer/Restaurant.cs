@@ -39,6 +39,12 @@ namespace RestaurantServer
             set { lock (_lock) _seed.ShiftOpen = value; }
         }
 
+        public string PluginVersion
+        {
+            get { lock (_lock) return _seed.PluginVersion; }
+            set { lock (_lock) _seed.PluginVersion = value; }
+        }
+
         /// <summary>A changed menu gets a new revision, so devices holding the old one reload it.</summary>
         public int BumpMenuRevision()
         {
