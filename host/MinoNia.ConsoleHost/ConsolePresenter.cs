@@ -49,6 +49,8 @@ namespace MinoNia.ConsoleHost
         public async Task Show(IMvxViewModel viewModel)
         {
             if (_insideMain.Contains(viewModel.GetType()) && Main == null) await OpenMain();
+            // The guest info view is shown after popping back to the order view.
+            if (viewModel is GuestInfoPage) PopAbove(stack => stack.FindLastIndex(vm => vm is OrderPage) is var order && order >= 0 ? order : stack.Count - 1);
             // What the Android views do to their view model as they are created.
             if (viewModel is GuestsCountPage guestsCount) guestsCount.GuestsCount = "1";
             if (viewModel is ComboOrderItemViewModel comboItem) comboItem.Initialize();
@@ -116,16 +118,7 @@ namespace MinoNia.ConsoleHost
             switch (hint)
             {
                 case MvxPopToRootPresentationHint _:
-                    List<IMvxViewModel> popped;
-                    lock (_stack)
-                    {
-                        var main = _stack.FindLastIndex(vm => vm is MainViewModel);
-                        var root = Math.Min(main + 1, _stack.Count - 1);
-                        popped = _stack.Skip(root + 1).ToList();
-                        _stack.RemoveRange(root + 1, popped.Count);
-                    }
-                    Finish(popped);
-                    if (popped.Count > 0) Resumed();
+                    if (PopAbove(stack => Math.Min(stack.FindLastIndex(vm => vm is MainViewModel) + 1, stack.Count - 1)) > 0) Resumed();
                     return Task.FromResult(true);
                 case MvxPopPresentationHint pop when pop.ViewModelToPopTo == typeof(MainViewModel):
                     _ = Main?.LogoffCommand.ExecuteAsync();
@@ -139,6 +132,20 @@ namespace MinoNia.ConsoleHost
                 default:
                     return Task.FromResult(false);
             }
+        }
+
+        /// <summary>Closes what stands above the index found; tells how many.</summary>
+        private int PopAbove(Func<List<IMvxViewModel>, int> index)
+        {
+            List<IMvxViewModel> popped;
+            lock (_stack)
+            {
+                var keep = index(_stack) + 1;
+                popped = _stack.Skip(keep).ToList();
+                _stack.RemoveRange(keep, popped.Count);
+            }
+            Finish(popped);
+            return popped.Count;
         }
 
         /// <summary>Views that go away without a close from their view model: they end as closed.</summary>
