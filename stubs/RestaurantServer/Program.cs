@@ -4,11 +4,13 @@
 //   dotnet run --project stubs/RestaurantServer -- --urls http://127.0.0.1:PORT
 // It is seeded from restaurant.json beside it, or from the file RESTAURANT_DATA names; guest
 // bills are written to the folder RESTAURANT_BILLS names (default: bills/ in the working folder).
+// With RESTAURANT_SMTP_PORT set it also receives the app's log mail (MailReceiver.cs).
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using MinoNia.Shared.Dto;
 using Newtonsoft.Json;
 using RestaurantServer;
@@ -17,7 +19,11 @@ var dataFile = Environment.GetEnvironmentVariable("RESTAURANT_DATA") is { Length
     ? data : Path.Combine(AppContext.BaseDirectory, "restaurant.json");
 var restaurant = new Restaurant(Seed.Load(dataFile), Environment.GetEnvironmentVariable("RESTAURANT_BILLS") is { Length: > 0 } bills ? bills : "bills");
 
-var app = WebApplication.CreateBuilder(args).Build();
+var builder = WebApplication.CreateBuilder(args);
+if (int.TryParse(Environment.GetEnvironmentVariable("RESTAURANT_SMTP_PORT"), out var smtpPort))
+    builder.Services.AddHostedService(_ => new MailReceiver(smtpPort,
+        Environment.GetEnvironmentVariable("RESTAURANT_MAIL") is { Length: > 0 } mail ? mail : "mail"));
+var app = builder.Build();
 
 static string Revision(HttpContext http) => http.Request.Headers["MenuRevision"].ToString();
 

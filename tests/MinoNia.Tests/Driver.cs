@@ -21,17 +21,19 @@ namespace MinoNia.Tests
         public Server()
         {
             Folder = Directory.CreateTempSubdirectory("minonia-server").FullName;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
-            listener.Stop();
+            Url = $"http://127.0.0.1:{FreePort()}";
+            MailPort = FreePort();
             var build = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent!;
             var root = build.Parent!.Parent!.Parent!.Parent!.FullName;
             var start = new ProcessStartInfo("dotnet", $"{Path.Combine(root, "stubs", "RestaurantServer", "bin", build.Name, "net10.0", "RestaurantServer.dll")} --urls {Url}")
             {
                 WorkingDirectory = Folder,
                 RedirectStandardOutput = true,
-                Environment = { ["RESTAURANT_BILLS"] = Path.Combine(Folder, "bills"), ["Logging__LogLevel__Default"] = "Warning" }
+                Environment =
+                {
+                    ["RESTAURANT_BILLS"] = Path.Combine(Folder, "bills"), ["Logging__LogLevel__Default"] = "Warning",
+                    ["RESTAURANT_SMTP_PORT"] = MailPort.ToString(), ["RESTAURANT_MAIL"] = Path.Combine(Folder, "mail")
+                }
             };
             _process = Process.Start(start)!;
             _process.BeginOutputReadLine();
@@ -50,6 +52,16 @@ namespace MinoNia.Tests
 
         public string Url { get; }
         public string Folder { get; }
+        public int MailPort { get; }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
 
         /// <summary>One of the replacement's own steps, such as the kitchen finishing an order.</summary>
         public async Task<string> Step(string path, HttpMethod method = null) =>
@@ -75,12 +87,15 @@ namespace MinoNia.Tests
         public string Folder { get; }
         public string PrinterFile => Path.Combine(Folder, "printer.bin");
 
-        public static async Task<App> Start(Server server, Action<string> before = null)
+        public static async Task<App> Start(Server server, Action<string> before = null, string folder = null)
         {
-            var folder = Directory.CreateTempSubdirectory("minonia-app").FullName;
+            folder ??= Directory.CreateTempSubdirectory("minonia-app").FullName;
             Environment.SetEnvironmentVariable("MINONIA_PREFERENCES_DIR", folder);
             Environment.SetEnvironmentVariable("MINONIA_DEMO_URL", server.Url);
             Environment.SetEnvironmentVariable("MINONIA_PUSH_URL", server.Url + "/api/notifications/");
+            Environment.SetEnvironmentVariable("MINONIA_SMTP_HOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("MINONIA_SMTP_PORT", server.MailPort.ToString());
+            Environment.SetEnvironmentVariable("MINONIA_LOGS_MAIL_TO", "support@restaurant.example");
             Translate.Culture = null;
             before?.Invoke(folder);
             var presenter = new ConsolePresenter("test-push-token");

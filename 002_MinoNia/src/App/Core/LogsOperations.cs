@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Net.Mail;
 using System.Threading;
 using System.Threading.Tasks;
 using MinoNia.App.Core.Domain;
@@ -49,8 +50,37 @@ namespace MinoNia.App.Core
             DeleteOldFormatLogFiles();
         }
 
+        /// <summary>
+        /// Mails today's log file, with the restaurant and waiter it comes from, through the mail
+        /// server MINONIA_SMTP_HOST and MINONIA_SMTP_PORT name, to MINONIA_LOGS_MAIL_TO. Throws when
+        /// none is set or the server refuses.
+        /// </summary>
         public static async Task SendToMail(RestoLogData restoInfo = null)
         {
+            var host = Environment.GetEnvironmentVariable("MINONIA_SMTP_HOST");
+            var recipient = Environment.GetEnvironmentVariable("MINONIA_LOGS_MAIL_TO");
+            if (string.IsNullOrEmpty(host) || string.IsNullOrEmpty(recipient))
+                throw new InvalidOperationException("No mail server or recipient is set for the logs.");
+
+            var fileName = Directory
+                .EnumerateFiles(Path.GetTempPath())
+                .FirstOrDefault(x => x.Contains(_logFileNameWithoutExtension + DateTime.Now.ToString("yyyyMMdd")));
+            var about = $"{restoInfo?.RestoName} ({restoInfo?.RestoId}), {restoInfo?.WaiterName}";
+            using var message = new MailMessage("waiter-app@localhost", recipient, "Logs: " + about, "Logs of " + about);
+            if (fileName != null)
+            {
+                var log = new MemoryStream();
+                // FileShare.ReadWrite is needed because Serilog holds the file open for writing.
+                using (var fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    await fileStream.CopyToAsync(log);
+                log.Position = 0;
+                message.Attachments.Add(new Attachment(log, Path.GetFileName(fileName), "text/plain"));
+            }
+
+            var port = int.TryParse(Environment.GetEnvironmentVariable("MINONIA_SMTP_PORT"), out var given) ? given : 25;
+            using var client = new SmtpClient(host, port);
+            await client.SendMailAsync(message);
+            Log.Information("[SendToMail] - Logs sent to {recipient}", recipient);
         }
         
         public static void AddAttachmentToCrashReport()
