@@ -17,7 +17,7 @@ namespace MinoNia.App.Core.Domain
     /// </summary>
     public sealed class PushNotifications : IPushNotifications
     {
-        private static readonly string _basePushServerUrl = Environment.GetEnvironmentVariable("MINONIA_PUSH_URL") ?? "https://push.restaurant-app.example/api/notifications/";
+        private readonly string _basePushServerUrl = Environment.GetEnvironmentVariable("MINONIA_PUSH_URL") ?? "https://push.restaurant-app.example/api/notifications/";
 
         private readonly IHttpContext _httpContext = new Infrastructure.HttpContext().Strategy<JsonStrategy>();
         private CancellationTokenSource _cts;
