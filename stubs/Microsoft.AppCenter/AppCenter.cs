@@ -16,14 +16,11 @@ namespace Microsoft.AppCenter.Crashes
         public string StackTrace { get; set; }
     }
 
+    /// <summary>An attachment to a crash report; nothing is sent, so nothing reads it.</summary>
     public class ErrorAttachmentLog
     {
-        public byte[] Data { get; private set; }
-        public string FileName { get; private set; }
-        public string ContentType { get; private set; }
-
         public static ErrorAttachmentLog AttachmentWithBinary(byte[] data, string fileName, string contentType) =>
-            new ErrorAttachmentLog { Data = data, FileName = fileName, ContentType = contentType };
+            new ErrorAttachmentLog();
     }
 
     public delegate IEnumerable<ErrorAttachmentLog> GetErrorAttachmentsCallback(ErrorReport report);

@@ -36,11 +36,9 @@ namespace MvvmCross.Base
 
 namespace MvvmCross.Plugin.Color
 {
+    /// <summary>The binding that would call a converter is the Android UI's, not built here.</summary>
     public abstract class MvxColorValueConverter<T>
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            Convert(value is T typed ? typed : default, parameter, culture);
-
         protected abstract System.Drawing.Color Convert(T value, object parameter, CultureInfo culture);
     }
 }

@@ -86,7 +86,7 @@ namespace MvvmCross.IoC
         /// <summary>
         /// Uses the public constructor with the most parameters that the container can fill.
         /// </summary>
-        public object IoCConstruct(Type type)
+        private object IoCConstruct(Type type)
         {
             foreach (var constructor in type.GetConstructors().OrderByDescending(c => c.GetParameters().Length))
             {

@@ -15,22 +15,17 @@ namespace MvvmCross.Presenters.Hints
     {
     }
 
+    /// <summary>A console shows no animation, so the flag is not kept.</summary>
     public class MvxPopToRootPresentationHint : MvxPresentationHint
     {
-        public MvxPopToRootPresentationHint(bool animated = true) => Animated = animated;
-        public bool Animated { get; }
+        public MvxPopToRootPresentationHint(bool animated = true) { }
     }
 
     public class MvxPopPresentationHint : MvxPresentationHint
     {
-        public MvxPopPresentationHint(Type viewModelToPopTo, bool animated = true)
-        {
-            ViewModelToPopTo = viewModelToPopTo;
-            Animated = animated;
-        }
+        public MvxPopPresentationHint(Type viewModelToPopTo, bool animated = true) => ViewModelToPopTo = viewModelToPopTo;
 
         public Type ViewModelToPopTo { get; }
-        public bool Animated { get; }
     }
 }
 

@@ -137,13 +137,9 @@ namespace MvvmCross.ViewModels
     {
         private bool _isStarted;
 
-        protected MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
-        {
-            Application = application;
+        protected MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService) =>
             NavigationService = navigationService;
-        }
 
-        protected IMvxApplication Application { get; }
         protected IMvxNavigationService NavigationService { get; }
 
         public async Task StartAsync(object hint = null)

@@ -142,6 +142,16 @@ namespace MinoNia.Tests
             return await Screen<OrderPage>(page => page.CurrentOrder != null && page.AllCachedProductsMenuViewModels.Count > 0);
         }
 
+        /// <summary>The demo waiter logged in, on a new order holding these dishes.</summary>
+        public static async Task<(App app, OrderPage order)> Ordering(Server server, params string[] dishes)
+        {
+            var app = await Start(server);
+            await app.LogInDemo();
+            var order = await app.NewOrder();
+            foreach (var dish in dishes) await Tap(order, dish);
+            return (app, order);
+        }
+
         /// <summary>Taps the dish of that name on the menu, from the whole menu's tiles.</summary>
         public static Task Tap(OrderPage order, string dish) =>
             order.MenuItemClickCommand.ExecuteAsync(order.AllCachedProductsMenuViewModels.First(item => item.Name == dish));

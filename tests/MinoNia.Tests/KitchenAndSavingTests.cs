@@ -17,14 +17,7 @@ namespace MinoNia.Tests
         private readonly Server _server;
         public KitchenAndSavingTests(Server server) => _server = server;
 
-        private async Task<(App app, OrderPage order)> Order(params string[] dishes)
-        {
-            var app = await App.Start(_server);
-            await app.LogInDemo();
-            var order = await app.NewOrder();
-            foreach (var dish in dishes) await App.Tap(order, dish);
-            return (app, order);
-        }
+        private Task<(App app, OrderPage order)> Order(params string[] dishes) => App.Ordering(_server, dishes);
 
         private static OrderItemStatusInternal[] Statuses(OrderPage order) => order.Guests[0].Items.Select(i => i.Status).ToArray();
 

@@ -16,14 +16,7 @@ namespace MinoNia.Tests
         private readonly Server _server;
         public LoyaltyTests(Server server) => _server = server;
 
-        private async Task<(App app, OrderPage order)> Order()
-        {
-            var app = await App.Start(_server);
-            await app.LogInDemo();
-            var order = await app.NewOrder();
-            await App.Tap(order, "Bread");
-            return (app, order);
-        }
+        private Task<(App app, OrderPage order)> Order() => App.Ordering(_server, "Bread");
 
         private static async Task<CheckinPage> Scanner<T>(App app, OrderPage order) where T : BaseActionItem
         {

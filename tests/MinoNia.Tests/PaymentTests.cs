@@ -19,10 +19,7 @@ namespace MinoNia.Tests
         /// <summary>An order of Steak-free dishes worth 10.50 (two bread, a borscht), on the payment screen.</summary>
         private async Task<(App app, PaymentsPage payments, int number)> Payment(bool checkedIn = false)
         {
-            var app = await App.Start(_server);
-            await app.LogInDemo();
-            var order = await app.NewOrder();
-            foreach (var dish in new[] { "Bread", "Bread", "Borscht" }) await App.Tap(order, dish);
+            var (app, order) = await App.Ordering(_server, "Bread", "Bread", "Borscht");
             var number = order.CurrentOrder.Number;
             if (checkedIn)
             {

@@ -16,12 +16,7 @@ namespace MinoNia.Tests
         private readonly Server _server;
         public TakingOrderTests(Server server) => _server = server;
 
-        private async Task<(App app, OrderPage order)> Order()
-        {
-            var app = await App.Start(_server);
-            await app.LogInDemo();
-            return (app, await app.NewOrder());
-        }
+        private Task<(App app, OrderPage order)> Order() => App.Ordering(_server);
 
         private static string[] Names(OrderPage order) => order.MenuItems.Select(item => item.Name).ToArray();
 
