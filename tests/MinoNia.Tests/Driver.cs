@@ -152,6 +152,24 @@ namespace MinoNia.Tests
             return (app, order);
         }
 
+        /// <summary>The business lunch combo chosen from the menu and filled: tomato soup, steak.</summary>
+        public async Task<MinoNia.App.Core.ViewModels.Combo.ComboViewModel> FillCombo(OrderPage order)
+        {
+            await order.FooterHomeCommand.ExecuteAsync();
+            await order.MenuItemClickCommand.ExecuteAsync(order.MenuItems[0]);
+            _ = order.MenuItemClickCommand.ExecuteAsync(order.MenuItems.Single());
+            var combo = await Screen<MinoNia.App.Core.ViewModels.Combo.ComboViewModel>();
+            if (combo.CanCollect) throw new InvalidOperationException("a combo with empty groups is complete");
+            foreach (var dish in new[] { "Tomato soup", "Steak" })
+            {
+                if (dish == "Tomato soup") combo.SelectComboItemCommand.Execute(combo.ComboItems[0]);
+                var group = await Screen<MinoNia.App.Core.ViewModels.Combo.ComboOrderItemViewModel>(page => page.Products?.Any(p => p.Name == dish) == true);
+                group.ProductsClickCommand.Execute(group.Products.Single(p => p.Name == dish));
+                group.CloseAndSaveCommand.Execute();
+            }
+            return await Screen<MinoNia.App.Core.ViewModels.Combo.ComboViewModel>();
+        }
+
         /// <summary>Taps the dish of that name on the menu, from the whole menu's tiles.</summary>
         public static Task Tap(OrderPage order, string dish) =>
             order.MenuItemClickCommand.ExecuteAsync(order.AllCachedProductsMenuViewModels.First(item => item.Name == dish));

@@ -74,6 +74,30 @@ namespace MinoNia.Tests
         }
 
         [Fact]
+        public async Task J30_a_combo_is_served_and_unserved_as_a_whole()
+        {
+            var (app, order) = await Order();
+            var number = order.CurrentOrder.Number;
+            (await app.FillCombo(order)).CloseCommand.Execute();
+            await App.Until(() => order.Guests[0].Items.Count == 1);
+            await (await app.Actions(order)).ActionsItems.OfType<PrintActionItem>().Single().SafeButtonAction();
+
+            order = await app.Open(number);
+            var combo = order.Guests[0].Items.Single();
+            Assert.Equal(OrderItemStatusInternal.CookingStarted, combo.Status);
+            await combo.ActionClickCommand.ExecuteAsync();
+            await app.Leave(order);
+            order = await app.Open(number);
+            combo = order.Guests[0].Items.Single();
+            Assert.All(combo.ComboInOrder.Skeleton.Values, part => Assert.Equal(OrderItemStatusInternal.Served, part.Status));
+
+            await combo.ActionClickCommand.ExecuteAsync();
+            await app.Leave(order);
+            order = await app.Open(number);
+            Assert.Equal(OrderItemStatusInternal.CookingCompleted, order.Guests[0].Items.Single().Status);
+        }
+
+        [Fact]
         public async Task J31_leaving_saves_offers_repeat_or_exit_when_the_order_changed_elsewhere_and_drops_an_empty_one()
         {
             var (app, order) = await Order("Bread");

@@ -106,20 +106,7 @@ namespace MinoNia.Tests
         public async Task J21_J22_a_loyalty_combo_is_filled_group_by_group_priced_as_the_combo_and_repeated()
         {
             var (app, order) = await Order();
-            await order.FooterHomeCommand.ExecuteAsync();
-            await order.MenuItemClickCommand.ExecuteAsync(order.MenuItems[0]);
-            _ = order.MenuItemClickCommand.ExecuteAsync(order.MenuItems.Single());
-            var combo = await app.Screen<ComboViewModel>();
-            Assert.False(combo.CanCollect);
-
-            combo.SelectComboItemCommand.Execute(combo.ComboItems[0]);
-            var soup = await app.Screen<ComboOrderItemViewModel>(page => page.Products?.Count == 2);
-            soup.ProductsClickCommand.Execute(soup.Products.Single(p => p.Name == "Tomato soup"));
-            soup.CloseAndSaveCommand.Execute();
-            var main = await app.Screen<ComboOrderItemViewModel>(page => page != soup && page.Products?.Count == 1);
-            main.ProductsClickCommand.Execute(main.Products.Single());
-            main.CloseAndSaveCommand.Execute();
-            await app.Screen<ComboViewModel>();
+            var combo = await app.FillCombo(order);
             Assert.True(combo.CanCollect);
             combo.CloseCommand.Execute();
             await App.Until(() => order.Guests[0].Items.Count == 1);
