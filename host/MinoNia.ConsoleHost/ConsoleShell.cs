@@ -50,7 +50,14 @@ namespace MinoNia.ConsoleHost
                 {
                     var index = 0;
                     text.AppendLine($"{property.Name}:");
-                    foreach (var item in items) text.AppendLine($"  [{index++}] {Line(item)}");
+                    foreach (var item in items)
+                    {
+                        text.AppendLine($"  [{index++}] {Line(item)}");
+                        // The lists an item holds, such as a guest's dishes, one level down.
+                        foreach (var inner in Readable(item).Where(p => p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType)))
+                            if (Read(inner, item) is IEnumerable innerItems)
+                                text.AppendLine($"      {inner.Name}: " + string.Join("; ", innerItems.Cast<object>().Select((x, i) => $"[{i}] {Line(x)}")));
+                    }
                 }
                 else text.AppendLine($"{property.Name} = {Line(value)}");
             }
@@ -128,7 +135,7 @@ namespace MinoNia.ConsoleHost
         {
             var segments = path.Split('.');
             var start = _presenter.Top;
-            if (start.GetType().GetProperty(Regex.Replace(segments[0], @"\[\d+\]$", "")) == null && _presenter.Main != null)
+            if (start.GetType().GetMember(Regex.Replace(segments[0], @"\[\d+\]$", "")).Length == 0 && _presenter.Main != null)
                 start = _presenter.Main;
             object current = start;
             foreach (var segment in lastIsName ? segments[..^1] : segments)
