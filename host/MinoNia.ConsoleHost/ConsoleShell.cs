@@ -91,7 +91,7 @@ namespace MinoNia.ConsoleHost
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || value is decimal || value is DateTime || value is Guid) return value.ToString();
             var simple = Readable(value)
-                .Where(p => p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(decimal))
+                .Where(p => p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(decimal) || p.PropertyType == typeof(Guid))
                 .Select(p => $"{p.Name}={Read(p, value)}");
             return type.Name + " { " + string.Join(", ", simple) + " }";
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using MinoNia.App.Core.Domain;
+using MinoNia.App.Core.Extensions;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels.Combo;
 using MinoNia.App.Core.ViewModels.Dialogs;
@@ -100,6 +101,11 @@ namespace MinoNia.Tests
             item.CloseAndSaveCommand.Execute();
             await app.Screen<OrderPage>();
             Assert.Equal(3m + 3 * 0.8m, coffee.Price);
+
+            // The server's total follows the same rules.
+            var number = order.CurrentOrder.Number;
+            var orders = await app.Leave(order);
+            Assert.Equal((20.5m + 5.4m).ConvertAsMoneyWithCurrency(), orders.MainCollection.OfType<OrderShortItemVm>().Single(o => o.Number == number).OrderSum);
         }
 
         [Fact]
