@@ -30,6 +30,7 @@ namespace MinoNia.ConsoleHost
 
         private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
         private readonly string _pushToken;
+        // Held so that the weak subscription to the order view's amount taps lasts.
         private MvxSubscriptionToken _amountClicks;
 
         public ConsolePresenter(string pushToken) => _pushToken = pushToken;
