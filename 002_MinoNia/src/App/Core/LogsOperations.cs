@@ -62,9 +62,7 @@ namespace MinoNia.App.Core
             if (string.IsNullOrEmpty(host) || string.IsNullOrEmpty(recipient))
                 throw new InvalidOperationException("No mail server or recipient is set for the logs.");
 
-            var fileName = Directory
-                .EnumerateFiles(Path.GetTempPath())
-                .FirstOrDefault(x => x.Contains(_logFileNameWithoutExtension + DateTime.Now.ToString("yyyyMMdd")));
+            var fileName = TodaysLogFile();
             var about = $"{restoInfo?.RestoName} ({restoInfo?.RestoId}), {restoInfo?.WaiterName}";
             using var message = new MailMessage("waiter-app@localhost", recipient, "Logs: " + about, "Logs of " + about);
             if (fileName != null)
@@ -88,9 +86,7 @@ namespace MinoNia.App.Core
             try
             {
                 // Only today's file is matched, so a crash from an earlier day gets no attachment.
-                var fileName = Directory
-                    .EnumerateFiles(Path.GetTempPath())
-                    .FirstOrDefault(x => x.Contains(_logFileNameWithoutExtension + DateTime.Now.ToString("yyyyMMdd")));
+                var fileName = TodaysLogFile();
                 if (string.IsNullOrEmpty(fileName)) return;
                 
                 // The callback reads the file again when App Center asks for attachments, so it
@@ -107,9 +103,7 @@ namespace MinoNia.App.Core
         public static ErrorAttachmentLog GetAttachmentForAppCenter()
         {
             // Returns null when no log file exists for today.
-            var fileName = Directory
-                .EnumerateFiles(Path.GetTempPath())
-                .FirstOrDefault(x => x.Contains(_logFileNameWithoutExtension + DateTime.Now.ToString("yyyyMMdd")));
+            var fileName = TodaysLogFile();
             if (fileName == null) return null;
 
             // The whole 3 MB buffer is always attached; a smaller file leaves zero bytes after its
@@ -123,6 +117,13 @@ namespace MinoNia.App.Core
             }
         }
         
+        /// <summary>
+        /// Today's log file, or null when there is none yet.
+        /// </summary>
+        private static string TodaysLogFile() => Directory
+            .EnumerateFiles(Path.GetTempPath())
+            .FirstOrDefault(x => x.Contains(_logFileNameWithoutExtension + DateTime.Now.ToString("yyyyMMdd")));
+
         /// <summary>
         /// Removes every isolated-storage file whose name contains "log" in any letter case.
         /// </summary>
