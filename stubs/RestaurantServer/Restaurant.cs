@@ -293,14 +293,17 @@ namespace RestaurantServer
                         SendToKitchen(pair.l, now);
 
                 Recompute(order);
+                var result = new EditingSessionResult { Result = Response.SaveOk };
                 if (session.NeedToPrintBillCheque)
                 {
                     order.BillTime = now;
                     order.Status = OrderStatusInternal.Bill;
-                    PrintBill(order, session);
+                    var bill = PrintBill(order, session);
+                    if (session.MobilePrintAvaliable)
+                        result.MobilePrinted = new MobilePrintedObejct { CodePage = 7, PrintedString = string.Join("\n", bill) };
                 }
                 order.Revision++;
-                return new EditingSessionResult { Result = Response.SaveOk };
+                return result;
             }
         }
 
@@ -364,11 +367,11 @@ namespace RestaurantServer
 
         /// <summary>
         /// The guest bill: written as text to a file in the server's bill folder, one file per
-        /// order, as wide as the printer the app names.
+        /// order, as wide as the printer the app names (the phone's own printer when it can print).
         /// </summary>
-        private void PrintBill(Order order, SaveOrderDto session)
+        private List<string> PrintBill(Order order, SaveOrderDto session)
         {
-            var width = int.TryParse(session.PrinterIpAddress?.Split(':').ElementAtOrDefault(2), out var chars) ? chars
+            var width = !session.MobilePrintAvaliable && int.TryParse(session.PrinterIpAddress?.Split(':').ElementAtOrDefault(2), out var chars) ? chars
                 : int.TryParse(session.BluetoothPrinterChartersPerLine, out chars) ? chars : 32;
             string Row(string left, string right) => left.PadRight(Math.Max(width - right.Length, left.Length + 1)) + right;
             var text = new List<string> { _seed.Terminal.RestaurantName, $"Order {order.Number}, table {order.Table.Number}", new string('-', width) };
@@ -380,6 +383,7 @@ namespace RestaurantServer
             text.Add(Row("Total", order.ResultSum.ToString("0.00")));
             Directory.CreateDirectory(_billFolder);
             File.WriteAllLines(Path.Combine(_billFolder, $"bill-{order.Number}.txt"), text);
+            return text;
         }
 
         #endregion

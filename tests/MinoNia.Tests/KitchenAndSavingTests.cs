@@ -1,13 +1,18 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
+using MinoNia.App.Core.Domain;
 using MinoNia.App.Core.Extensions;
+using MinoNia.App.Core.PlatformSpecific;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels.Dialogs;
 using MinoNia.App.Core.ViewModels.Dialogs.ActionItems;
 using MinoNia.App.Core.ViewModels.Pages;
+using MinoNia.ConsoleHost;
 using MinoNia.Shared.Enums;
+using MvvmCross;
 using Xunit;
 
 namespace MinoNia.Tests
@@ -157,6 +162,19 @@ namespace MinoNia.Tests
             Assert.Equal(OrderStatusInternal.Bill, order.Status);
             await App.Tap(order, "Bread");
             Assert.Equal(2, order.Guests[0].Items.Count);
+            Assert.False(File.Exists(app.PrinterFile));
+
+            // With the phone's printer on, the server hands the bill to it.
+            await app.Leave(order);
+            Mvx.IoCProvider.Resolve<IPlatformSpecificSettings>().SaveMobilePrinterSettings(new MobilePrinterSettings
+                { IsModeEnabled = true, SelectedAddress = VirtualBluetoothService.Address, SelectedName = VirtualBluetoothService.Name, ChartersPerLine = "40" });
+            order = await app.NewOrder();
+            await App.Tap(order, "Borscht");
+            await (await app.Actions(order)).ActionsItems.OfType<GuestBillActionItem>().Single().SafeButtonAction();
+            await app.Screen<OrdersPage>();
+            var printed = Encoding.Latin1.GetString(File.ReadAllBytes(app.PrinterFile));
+            Assert.Contains("1 x Borscht".PadRight(36) + "6.50", printed);
+            Assert.Contains("Total".PadRight(36) + "6.50", printed);
         }
     }
 }

@@ -15,5 +15,8 @@ namespace MinoNia.Shared.Dto
 
         [ProtoMember(2)]
         public List<string> Messages { get; set; }
+
+        [ProtoMember(3)]
+        public MobilePrintedObejct MobilePrinted { get; set; }
     }
 }

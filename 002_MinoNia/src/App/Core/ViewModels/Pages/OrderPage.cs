@@ -1079,6 +1079,10 @@ namespace MinoNia.App.Core.ViewModels.Pages
 
             if (result.Result == Response.SaveOk)
             {
+                if (data.Item2 && result.MobilePrinted is not null)
+                {
+                    Mvx.IoCProvider.Resolve<IPrintingService>().PrintOnBluetoothPrinter(result.MobilePrinted.PrintedString, result.MobilePrinted.CodePage);
+                }
                 return (MessageCode.Ok, null);
             }
 
