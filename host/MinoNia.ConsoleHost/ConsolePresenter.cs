@@ -32,6 +32,8 @@ namespace MinoNia.ConsoleHost
         private readonly string _pushToken;
         // Held so that the weak subscription to the order view's amount taps lasts.
         private MvxSubscriptionToken _amountClicks;
+        // The guest count view's FirstTime: the next digit replaces the count shown.
+        private bool _guestsCountFirstDigit;
 
         public ConsolePresenter(string pushToken) => _pushToken = pushToken;
 
@@ -53,7 +55,7 @@ namespace MinoNia.ConsoleHost
             // The guest info view is shown after popping back to the order view.
             if (viewModel is GuestInfoPage) PopAbove(stack => stack.FindLastIndex(vm => vm is OrderPage) is var order && order >= 0 ? order : stack.Count - 1);
             // What the Android views do to their view model as they are created.
-            if (viewModel is GuestsCountPage guestsCount) guestsCount.GuestsCount = "1";
+            if (viewModel is GuestsCountPage guestsCount) (guestsCount.GuestsCount, _guestsCountFirstDigit) = ("1", true);
             if (viewModel is ComboOrderItemViewModel comboItem) comboItem.Initialize();
             // The search box and the combo's OK button they update are the console's printed screen.
             if (viewModel is ComboViewModel combo) combo.ChangeCollectStatusAction = () => { };
@@ -61,6 +63,18 @@ namespace MinoNia.ConsoleHost
             if (viewModel is OrderPage order) _amountClicks = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ItemAmountClickMessage>(message => AmountClicked(order, message));
             lock (_stack) _stack.Add(viewModel);
             Changed?.Invoke();
+        }
+
+        /// <summary>
+        /// What a view does on a tap before the command runs: the guest count's first digit, and
+        /// the first after Clear, replaces the count shown.
+        /// </summary>
+        public void Tapping(object target, string command)
+        {
+            if (target is not GuestsCountPage guestsCount) return;
+            if (command == nameof(GuestsCountPage.ClearCommand)) _guestsCountFirstDigit = true;
+            if (command == nameof(GuestsCountPage.DigitClickCommand) && _guestsCountFirstDigit)
+                (guestsCount.GuestsCount, _guestsCountFirstDigit) = (string.Empty, false);
         }
 
         /// <summary>
@@ -104,6 +118,7 @@ namespace MinoNia.ConsoleHost
                 _stack.RemoveRange(index, count);
             }
             if (viewModel is ICancellationTokenViewModel cancellable) cancellable.CancelToken();
+            if (viewModel is OrderPage) _amountClicks?.Dispose();
             Finish(above);
             if (uncovers) Resumed();
             else Changed?.Invoke();
@@ -150,10 +165,12 @@ namespace MinoNia.ConsoleHost
         }
 
         /// <summary>Views that go away without a close from their view model: they end as closed.</summary>
-        private static void Finish(IEnumerable<IMvxViewModel> viewModels)
+        private void Finish(IEnumerable<IMvxViewModel> viewModels)
         {
             foreach (var viewModel in viewModels.Reverse())
             {
+                // As the order view drops its subscription to the amount taps when it goes away.
+                if (viewModel is OrderPage) _amountClicks?.Dispose();
                 if (viewModel is ICancellationTokenViewModel cancellable) cancellable.CancelToken();
                 viewModel.ViewDisappeared();
                 viewModel.ViewDestroy();

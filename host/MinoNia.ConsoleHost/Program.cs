@@ -10,7 +10,7 @@ var shell = new ConsoleShell(presenter);
 var changed = new TaskCompletionSource();
 presenter.Changed += () => changed.TrySetResult();
 
-await Settle(HostSetup.Start(presenter, Environment.GetEnvironmentVariable("MINONIA_PRINTER_FILE") is { Length: > 0 } file
+await Settle(() => HostSetup.Start(presenter, Environment.GetEnvironmentVariable("MINONIA_PRINTER_FILE") is { Length: > 0 } file
     ? file : Path.Combine(Path.GetTempPath(), "minonia-bluetooth-printer.bin")));
 Console.WriteLine(shell.Describe());
 
@@ -25,7 +25,7 @@ while (Console.ReadLine() is { } line && line.Trim() != "quit")
     Console.WriteLine("> " + line);
     try
     {
-        await Settle(shell.Execute(line));
+        await Settle(() => shell.Execute(line));
     }
     catch (Exception e)
     {
@@ -34,11 +34,12 @@ while (Console.ReadLine() is { } line && line.Trim() != "quit")
     Console.WriteLine(shell.Describe());
 }
 
-// Waits until what the line started has ended or has shown another screen, then a little more
-// for what that screen loads when it appears.
-async Task Settle(Task work)
+// Runs the line's work and waits until it has ended or has shown another screen (watched from
+// before it starts), then a little more for what that screen loads when it appears.
+async Task Settle(Func<Task> start)
 {
     changed = new TaskCompletionSource();
+    var work = start();
     await Task.WhenAny(work, changed.Task, Task.Delay(TimeSpan.FromSeconds(15)));
     await Task.Delay(1800);
     if (work.IsFaulted) Console.WriteLine("! " + work.Exception?.InnerException?.Message);
