@@ -144,13 +144,31 @@ namespace MinoNia.Tests
             Assert.Equal(1, borscht.Amount);
 
             _ = borscht.ActionClickCommand.ExecuteAsync();
-            await app.Screen<NotPrinted>();
+            var notPrinted = await app.Screen<NotPrinted>();
             borscht.SelectCourseCommand.Execute("2");
+            notPrinted.CloseCommand.Execute();
             Assert.Equal(OrderItemCourseInternal.Second, borscht.Course);
             Assert.Equal(Translate.course_2, borscht.FunctionText);
 
             order.Guests[0].RemoveOrderItemCommand.Execute(order.Guests[0].Items[1]);
             Assert.Equal(new[] { "Borscht" }, order.Guests[0].Items.Select(i => i.Name));
+
+            // A combo's amount set in the dialog moves its dishes with it, up and down.
+            var number = order.CurrentOrder.Number;
+            await app.Screen<OrderPage>();
+            (await app.FillCombo(order)).CloseCommand.Execute();
+            await App.Until(() => order.Guests[0].Items.Count == 2);
+            foreach (var value in new[] { 3, 2 })
+            {
+                order.Guests[0].Items.Single(i => i.IsCombo).AmountClickCommand.Execute();
+                amount = await app.Screen<Amount>();
+                amount.CurrentOrderItem.Amount = value;
+                amount.CloseCommand.Execute();
+                await app.Leave(await app.Screen<OrderPage>());
+                order = await app.Open(number);
+                var parts = order.Guests[0].Items.Single(i => i.IsCombo).ComboInOrder.Skeleton.Values;
+                Assert.All(parts, part => Assert.Equal(value, part.Amount));
+            }
         }
 
         [Fact]

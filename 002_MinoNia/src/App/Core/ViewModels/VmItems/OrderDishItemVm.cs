@@ -312,7 +312,11 @@ namespace MinoNia.App.Core.ViewModels.VmItems
             }
             set
             {
-                if (ComboInOrder != null) ComboInOrder.Amount = (int)value;
+                if (ComboInOrder != null)
+                {
+                    for (var amount = ComboInOrder.Amount; amount < (int)value; amount++) DoIncreaseComboAmount();
+                    for (var amount = ComboInOrder.Amount; amount > (int)value; amount--) DoDecreaseComboAmount();
+                }
                 else OrderItem.Amount = value;
 
                 RaisePropertyChanged(() => Amount);
