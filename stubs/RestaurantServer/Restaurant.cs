@@ -538,6 +538,10 @@ namespace RestaurantServer
                 if (_payments[order.Id].Values.Sum() < order.ResultSum)
                     return $"Payments of {_payments[order.Id].Values.Sum():0.00} do not cover {order.ResultSum:0.00}";
                 order.Status = OrderStatusInternal.Closed;
+                // Card-5 payments are taken from the linked guest's wallet of that payment type.
+                if (_guestOfOrder.TryGetValue(order.Id, out var guest))
+                    foreach (var wallet in guest.Wallets.Where(w => Card5().Contains(w.Id) && _payments[order.Id].ContainsKey(w.Id)))
+                        wallet.Balance -= _payments[order.Id][wallet.Id];
                 return null;
             }
         }
@@ -548,8 +552,7 @@ namespace RestaurantServer
             lock (_lock)
             {
                 if (!_guestOfOrder.TryGetValue(orderId, out var guest)) return null;
-                var card5 = _seed.PaymentTypes.Where(t => t.Kind == PaymentTypeDto.PaymentTypeKind.BraratroCard5).Select(t => t.Id).ToList();
-                var wallets = guest.Wallets.Where(w => card5.Contains(w.Id)).ToList();
+                var wallets = guest.Wallets.Where(w => Card5().Contains(w.Id)).ToList();
                 return new PaymentLimitsResponse
                 {
                     BonusPaymentTypeId = wallets.ElementAtOrDefault(0)?.Id ?? Guid.Empty,
@@ -559,6 +562,9 @@ namespace RestaurantServer
                 };
             }
         }
+
+        private List<Guid> Card5() =>
+            _seed.PaymentTypes.Where(t => t.Kind == PaymentTypeDto.PaymentTypeKind.BraratroCard5).Select(t => t.Id).ToList();
 
         #endregion
     }

@@ -71,6 +71,15 @@ namespace MinoNia.Tests
             await App.Until(() => Row(linked, "Card-5 bonus").InterlinearText.Contains("25"));
             Assert.Equal(Translate.available + ": " + 25m.ConvertAsMoneyWithCurrency(), Row(linked, "Card-5 bonus").InterlinearText);
             Assert.Equal(Translate.available + ": " + 100m.ConvertAsMoneyWithCurrency(), Row(linked, "Card-5 deposit").InterlinearText);
+
+            // Paying with the bonus takes it from the guest's wallet.
+            linked.PaymentItemClick.Execute(Row(linked, "Card-5 bonus"));
+            Assert.Equal(10.5m, Row(linked, "Card-5 bonus").Sum);
+            _ = linked.PayOrderCommand.ExecuteAsync();
+            var (_, next, _) = await Payment(checkedIn: true);
+            await App.Until(() => Row(next, "Card-5 bonus").InterlinearText.Contains("14"));
+            Assert.Equal(Translate.available + ": " + 14.5m.ConvertAsMoneyWithCurrency(), Row(next, "Card-5 bonus").InterlinearText);
+            Assert.Equal(Translate.available + ": " + 100m.ConvertAsMoneyWithCurrency(), Row(next, "Card-5 deposit").InterlinearText);
         }
 
         [Fact]
