@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using MinoNia.App.Core.Domain.Messages;
 using MinoNia.App.Core.Resources;
 using MinoNia.App.Core.ViewModels;
@@ -69,11 +70,11 @@ namespace MinoNia.ConsoleHost
         /// What a view does on a tap before the command runs: the guest count's first digit, and
         /// the first after Clear, replaces the count shown.
         /// </summary>
-        public void Tapping(object target, string command)
+        public void Tapping(ICommand command)
         {
-            if (target is not GuestsCountPage guestsCount) return;
-            if (command == nameof(GuestsCountPage.ClearCommand)) _guestsCountFirstDigit = true;
-            if (command == nameof(GuestsCountPage.DigitClickCommand) && _guestsCountFirstDigit)
+            if (Top is not GuestsCountPage guestsCount) return;
+            if (command == guestsCount.ClearCommand) _guestsCountFirstDigit = true;
+            if (command == guestsCount.DigitClickCommand && _guestsCountFirstDigit)
                 (guestsCount.GuestsCount, _guestsCountFirstDigit) = (string.Empty, false);
         }
 

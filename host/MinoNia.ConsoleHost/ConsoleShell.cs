@@ -122,8 +122,7 @@ namespace MinoNia.ConsoleHost
                 var arg = command.Groups["arg"].Success ? Value(command.Groups["arg"].Value.Trim(), typeof(object)) : null;
                 // A typed command is a tap: on a disabled button it does nothing.
                 if (!run.CanExecute(arg)) throw new InvalidOperationException(command.Groups["path"].Value + " can't run now; nothing was done");
-                var (target, name) = Resolve(command.Groups["path"].Value, true);
-                _presenter.Tapping(target, name);
+                _presenter.Tapping(run);
                 if (run is IMvxAsyncCommand asyncCommand) return asyncCommand.ExecuteAsync(arg);
                 run.Execute(arg);
                 return Task.CompletedTask;

@@ -540,7 +540,7 @@ namespace RestaurantServer
                 order.Status = OrderStatusInternal.Closed;
                 // Card-5 payments are taken from the linked guest's wallet of that payment type.
                 if (_guestOfOrder.TryGetValue(order.Id, out var guest))
-                    foreach (var wallet in guest.Wallets.Where(w => Card5().Contains(w.Id) && _payments[order.Id].ContainsKey(w.Id)))
+                    foreach (var wallet in Card5Wallets(guest).Where(w => _payments[order.Id].ContainsKey(w.Id)))
                         wallet.Balance -= _payments[order.Id][wallet.Id];
                 return null;
             }
@@ -552,7 +552,7 @@ namespace RestaurantServer
             lock (_lock)
             {
                 if (!_guestOfOrder.TryGetValue(orderId, out var guest)) return null;
-                var wallets = guest.Wallets.Where(w => Card5().Contains(w.Id)).ToList();
+                var wallets = Card5Wallets(guest).ToList();
                 return new PaymentLimitsResponse
                 {
                     BonusPaymentTypeId = wallets.ElementAtOrDefault(0)?.Id ?? Guid.Empty,
@@ -563,8 +563,12 @@ namespace RestaurantServer
             }
         }
 
-        private List<Guid> Card5() =>
-            _seed.PaymentTypes.Where(t => t.Kind == PaymentTypeDto.PaymentTypeKind.BraratroCard5).Select(t => t.Id).ToList();
+        /// <summary>The guest's wallets that are card-5 payment types.</summary>
+        private IEnumerable<ClientWalletDto> Card5Wallets(LoyaltyGuest guest)
+        {
+            var card5 = _seed.PaymentTypes.Where(t => t.Kind == PaymentTypeDto.PaymentTypeKind.BraratroCard5).Select(t => t.Id).ToHashSet();
+            return guest.Wallets.Where(w => card5.Contains(w.Id));
+        }
 
         #endregion
     }
