@@ -74,7 +74,7 @@ namespace MinoNia.Tests
         {
             var (app, order) = await Order();
             _ = App.Tap(order, "Steak");
-            var item = await app.Screen<OrderItemPage>(page => page.GroupModifiers != null && page.AvaliableProductSizes != null);
+            var item = await app.Screen<OrderItemPage>(page => page.SimpleModifiers != null && page.AvaliableProductSizes != null);
             Assert.False(item.CanCollect);
 
             item.SelectCompoundProductSizeCommand.Execute(item.AvaliableProductSizes.Single(s => s.Size.Name == "300 g"));
