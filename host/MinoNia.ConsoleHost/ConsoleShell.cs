@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +9,11 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using MinoNia.App.Core.Resources;
+using MinoNia.App.Core.ViewModels.Combo;
+using MinoNia.App.Core.ViewModels.Dialogs;
+using MinoNia.App.Core.ViewModels.Pages;
+using MinoNia.App.Core.ViewModels.Settings;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -17,10 +23,24 @@ namespace MinoNia.ConsoleHost
     /// <summary>
     /// The screen as text, and what the waiter does as typed lines: a command path runs the
     /// command ("Tables[2].OpenTableCommand", with an optional argument), "Prop = value" sets a
-    /// property, "Path(args)" calls a method a view would call, "back" closes the screen.
+    /// property, "Path(args)" calls a method a view would call, "back" is the phone's back.
     /// </summary>
     public class ConsoleShell
     {
+        // The command each view runs on the phone's back, typed as the waiter would type it (null:
+        // back does nothing); any other screen is closed.
+        private static readonly Dictionary<Type, string> _back = new Dictionary<Type, string>
+        {
+            [typeof(Amount)] = "CloseCommand", [typeof(GuestsCountPage)] = "CloseCommand",
+            [typeof(PaymentItemSumDialogViewModel)] = "CloseCommand", [typeof(OrderTypesPage)] = "CancelCommand",
+            [typeof(OrderPage)] = "ExitFromOrderCommand", [typeof(CheckinPage)] = "CancelCommand",
+            [typeof(PaymentsPage)] = "ExitFromPaymentCommand", [typeof(GuestInfoPage)] = "CloseCommand",
+            [typeof(TablesPage)] = "CloseCommand", [typeof(ConnectedToOrganizationPage)] = null,
+            [typeof(ComboOrderItemViewModel)] = "CloseCommand", [typeof(OrderItemPage)] = "CloseCommand",
+            [typeof(DiagnosticPage)] = "CloseCommand", [typeof(MobilePrintingSettingsViewModel)] = "CloseCommand",
+            [typeof(SettingsPage)] = "SaveSettingsCommand", [typeof(ComboViewModel)] = "CloseCommand",
+            [typeof(SelectLanguagePage)] = "CloseThis"
+        };
         private static readonly Regex _call = new Regex(@"^(?<path>[\w\.\[\]]+)\((?<args>.*)\)$");
         private static readonly Regex _assign = new Regex(@"^(?<path>[\w\.\[\]]+)\s*=\s*(?<value>.*)$");
         private static readonly Regex _command = new Regex(@"^(?<path>[\w\.\[\]]+)(\s+(?<arg>.+))?$");
@@ -100,8 +120,24 @@ namespace MinoNia.ConsoleHost
         public Task Execute(string line)
         {
             line = line.Trim();
+            if (line == "back" && _presenter.Top is OrdersPage orders)
+            {
+                // The orders view asks whether to log off; on yes its token ends, then the logoff runs.
+                _ = orders.ShowAlert(orders._repository.CurrentUser.Waiter.Name, Translate.quit, Translate.logout, Translate.cancel)
+                    .ContinueWith(async answer =>
+                    {
+                        if (await answer != true) return;
+                        orders.CancelToken();
+                        await Execute("LogoffCommand");
+                    });
+                return Task.CompletedTask;
+            }
             if (line == "back")
-                return Mvx.IoCProvider.Resolve<IMvxNavigationService>().Close(_presenter.Top);
+            {
+                if (!_back.TryGetValue(_presenter.Top.GetType(), out var back))
+                    return Mvx.IoCProvider.Resolve<IMvxNavigationService>().Close(_presenter.Top);
+                return back == null ? Task.CompletedTask : Execute(back);
+            }
             if (_call.Match(line) is { Success: true } call)
             {
                 var (target, name) = Resolve(call.Groups["path"].Value, true);
