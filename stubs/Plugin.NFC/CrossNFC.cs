@@ -22,6 +22,7 @@ namespace Plugin.NFC
         bool IsAvailable { get; }
         bool IsEnabled { get; }
         void StartListening();
+        void StopListening();
         event NdefMessageReceivedEventHandler OnMessageReceived;
     }
 
@@ -34,6 +35,7 @@ namespace Plugin.NFC
             public bool IsAvailable => false;
             public bool IsEnabled => false;
             public void StartListening() => throw new InvalidOperationException("This machine has no NFC reader");
+            public void StopListening() { }
             public event NdefMessageReceivedEventHandler OnMessageReceived { add { } remove { } }
         }
     }

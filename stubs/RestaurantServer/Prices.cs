@@ -37,7 +37,7 @@ namespace RestaurantServer
                 foreach (var modifier in group)
                 {
                     var ownFree = Simple(menu, product, group.Key, modifier.Product.Id)?.FreeChargeAmount ?? 0;
-                    var units = modifier.Amount > ownFree ? modifier.Amount - ownFree - (group.Key == Guid.Empty ? 0 : groupFree) : modifier.Amount - groupFree;
+                    var units = modifier.Amount > ownFree ? modifier.Amount - ownFree - (group.Key == Guid.Empty ? 0 : groupFree) : group.Key == Guid.Empty ? 0 : modifier.Amount - groupFree;
                     if (units > 0) total += units * UnitPrice(modifier, size, menu) * share;
                     groupFree = Math.Max(0, groupFree - (modifier.Amount > ownFree ? modifier.Amount - ownFree : modifier.Amount));
                 }

@@ -164,6 +164,8 @@ namespace MinoNia.Tests
             {
                 if (dish == "Tomato soup") combo.SelectComboItemCommand.Execute(combo.ComboItems[0]);
                 var group = await Screen<MinoNia.App.Core.ViewModels.Combo.ComboOrderItemViewModel>(page => page.Products?.Any(p => p.Name == dish) == true);
+                // A slot with no dish picked yet has no comment to show.
+                if (group.Comment != null) throw new InvalidOperationException("an empty combo slot has a comment");
                 group.ProductsClickCommand.Execute(group.Products.Single(p => p.Name == dish));
                 group.CloseAndSaveCommand.Execute();
             }

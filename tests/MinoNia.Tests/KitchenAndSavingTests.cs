@@ -26,6 +26,16 @@ namespace MinoNia.Tests
 
         private static OrderItemStatusInternal[] Statuses(OrderPage order) => order.Guests[0].Items.Select(i => i.Status).ToArray();
 
+        /// <summary>Puts an unsent line in the second course through its dialog.</summary>
+        private static async Task SecondCourse(App app, MinoNia.App.Core.ViewModels.VmItems.OrderDishItemVm line)
+        {
+            _ = line.ActionClickCommand.ExecuteAsync();
+            await app.Screen<NotPrinted>();
+            line.SelectCourseCommand.Execute("2");
+            (await app.Screen<NotPrinted>()).CloseCommand.Execute();
+            await app.Screen<OrderPage>();
+        }
+
         [Fact]
         public async Task J28_selected_dishes_go_to_the_kitchen_when_the_order_is_left()
         {
@@ -45,14 +55,7 @@ namespace MinoNia.Tests
         {
             var (app, order) = await Order("Borscht", "Tomato soup", "Tea");
             var number = order.CurrentOrder.Number;
-            foreach (var line in order.Guests[0].Items.Take(2))
-            {
-                _ = line.ActionClickCommand.ExecuteAsync();
-                await app.Screen<NotPrinted>();
-                line.SelectCourseCommand.Execute("2");
-                (await app.Screen<NotPrinted>()).CloseCommand.Execute();
-                await app.Screen<OrderPage>();
-            }
+            foreach (var line in order.Guests[0].Items.Take(2)) await SecondCourse(app, line);
             await (await app.Actions(order)).ActionsItems.OfType<PrintActionItem>().Single().SafeButtonAction();
             order = await app.Open(number);
             Assert.Equal(new[] { OrderItemStatusInternal.PrintedNotCooking, OrderItemStatusInternal.PrintedNotCooking, OrderItemStatusInternal.CookingStarted }, Statuses(order));
@@ -100,6 +103,18 @@ namespace MinoNia.Tests
             await app.Leave(order);
             order = await app.Open(number);
             Assert.Equal(OrderItemStatusInternal.CookingCompleted, order.Guests[0].Items.Single().Status);
+
+            // A combo of the second course waits after printing and is fired with its course.
+            (await app.FillCombo(order)).CloseCommand.Execute();
+            await App.Until(() => order.Guests[0].Items.Count == 2);
+            await SecondCourse(app, order.Guests[0].Items[1]);
+            await (await app.Actions(order)).ActionsItems.OfType<PrintActionItem>().Single().SafeButtonAction();
+            order = await app.Open(number);
+            var second = order.Guests[0].Items.Single(i => i.Status == OrderItemStatusInternal.PrintedNotCooking);
+            _ = second.ActionClickCommand.ExecuteAsync();
+            await (await app.Screen<PrintedAndNotServed>()).ServeAllCourse.ExecuteAsync();
+            await App.Until(() => second.Status == OrderItemStatusInternal.CookingStarted);
+            Assert.Equal(OrderItemStatusInternal.CookingStarted, second.Status);
         }
 
         [Fact]
@@ -160,6 +175,7 @@ namespace MinoNia.Tests
             order = await app.Open(number);
             Assert.True(order.GuestBillPrinted);
             Assert.Equal(OrderStatusInternal.Bill, order.Status);
+            await order.FooterHomeCommand.ExecuteAsync();
             await App.Tap(order, "Bread");
             Assert.Equal(2, order.Guests[0].Items.Count);
             Assert.False(File.Exists(app.PrinterFile));

@@ -68,6 +68,11 @@ namespace MinoNia.Tests
             await app.Screen<OrderPage>();
             await App.Until(() => order.CurrentOrder.Clients.Count == 0);
             Assert.Empty(order.CurrentOrder.Clients);
+
+            // A gift whose code the menu lacks is left out of the gifts.
+            var gifted = await CheckIn(app, order, "888");
+            await App.Until(() => gifted.ProductsCollection?.Count > 0);
+            Assert.Equal(new[] { "Bread" }, gifted.ProductsCollection.OfType<MenuItemVm>().Select(m => m.Name));
         }
 
         [Fact]

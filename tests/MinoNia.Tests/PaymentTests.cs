@@ -47,6 +47,11 @@ namespace MinoNia.Tests
             Assert.Equal(10.5m, Row(payments, "Cash").Sum);
             _ = Row(payments, "Cash").EditPaymentSumCommand.ExecuteAsync();
             var keypad = await app.Screen<PaymentItemSumDialogViewModel>();
+            // The separator key first gives a zero before it; a second separator is not taken.
+            keypad.DigitClickCommand.Execute("comma");
+            Assert.Equal("0" + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, keypad.AddedSum);
+            Assert.False(keypad.ValidateSum("0..5"));
+            keypad.DigitClickCommand.Execute("clear");
             keypad.DigitClickCommand.Execute("4");
             keypad.DigitClickCommand.Execute("0");
             Assert.Equal("4", keypad.AddedSum);
@@ -54,11 +59,15 @@ namespace MinoNia.Tests
             await app.Screen<PaymentsPage>();
             Assert.Equal(4m, Row(payments, "Cash").Sum);
 
+            // The pay button is told each time paying becomes possible or impossible.
+            var told = 0;
+            payments.PayOrderCommand.CanExecuteChanged += (_, _) => told++;
             payments.PaymentItemClick.Execute(Row(payments, "Bank card"));
             Assert.Equal(6.5m, Row(payments, "Bank card").Sum);
             Assert.True(payments.CanPay);
             Row(payments, "Bank card").RemovePaymentItemCommand.Execute();
             Assert.False(payments.CanPay);
+            Assert.Equal(2, told);
         }
 
         [Fact]

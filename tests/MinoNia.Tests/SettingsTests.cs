@@ -46,6 +46,9 @@ namespace MinoNia.Tests
             var key = $"{waiter.Id}|{waiter.Restaurant.Id}";
             await App.Until(() => _server.Step("push", System.Net.Http.HttpMethod.Get).Result.Contains(key));
             Assert.Contains($"\"{key}\":\"test-push-token\"", await _server.Step("push", System.Net.Http.HttpMethod.Get));
+            // A refreshed token replaces the registered one.
+            await app.Presenter.Main.PushNotifications.Subscribe(waiter, "refreshed-push-token");
+            Assert.Contains($"\"{key}\":\"refreshed-push-token\"", await _server.Step("push", System.Net.Http.HttpMethod.Get));
 
             await app.Presenter.Main.LogoffCommand.ExecuteAsync();
             await app.Screen<BeginDemoPage>();

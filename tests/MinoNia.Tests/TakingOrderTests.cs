@@ -98,6 +98,8 @@ namespace MinoNia.Tests
             var syrup = item.SimpleModifiers.Single(m => m.ModifierFixed.Product.Name == "Syrup");
             for (var i = 0; i < 4; i++) item.SelectSimpleModifierCommand.Execute(syrup);
             Assert.Equal(3, syrup.Amount);
+            // One sugar of the two free ones costs nothing.
+            item.SelectSimpleModifierCommand.Execute(item.SimpleModifiers.Single(m => m.ModifierFixed.Product.Name == "Sugar"));
             item.CloseAndSaveCommand.Execute();
             await app.Screen<OrderPage>();
             Assert.Equal(3m + 3 * 0.8m, coffee.Price);
@@ -194,6 +196,16 @@ namespace MinoNia.Tests
             order.Guests[1].MoveToThisGuestCommand.Execute(null);
             Assert.Equal(new[] { "Bread" }, order.Guests[0].Items.Select(i => i.Name));
             Assert.Equal(new[] { "Tea" }, order.Guests[1].Items.Select(i => i.Name));
+
+            // A combo moves as a dish does.
+            order.OrderGuestClickCommand.Execute(order.Guests[0]);
+            (await app.FillCombo(order)).CloseCommand.Execute();
+            await App.Until(() => order.Guests[0].Items.Count == 2);
+            var combo = order.Guests[0].Items.Single(i => i.IsCombo);
+            order.SelectDishCommand.Execute(combo);
+            order.Guests[1].MoveToThisGuestCommand.Execute(null);
+            Assert.Equal(new[] { "Bread" }, order.Guests[0].Items.Select(i => i.Name));
+            Assert.Equal(new[] { tea, combo }, order.Guests[1].Items);
 
             order.AddGuestCommand.Execute();
             _ = order.RemoveGuestCommand.ExecuteAsync(order.Guests[2]);

@@ -26,15 +26,13 @@ namespace MinoNia.App.Core
         }
 
         /// <summary>
-        /// Both values use the same key, so the initializer throws on the duplicate key and no
-        /// event is sent.
+        /// Both values go under the one property name, separated by a space.
         /// </summary>
         public static void TrackEvent(string eventName, string propertyName, string firstValue, string secondValue)
         {
             Analytics.TrackEvent(eventName, new Dictionary<string, string>
             {
-                { propertyName, firstValue },
-                { propertyName, secondValue }
+                { propertyName, $"{firstValue} {secondValue}" }
             });
         }
 

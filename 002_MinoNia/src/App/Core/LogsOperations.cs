@@ -106,12 +106,12 @@ namespace MinoNia.App.Core
             var fileName = TodaysLogFile();
             if (fileName == null) return null;
 
-            // The whole 3 MB buffer is always attached; a smaller file leaves zero bytes after its
-            // content, and anything past 3 MB is cut off.
-            var bytes = new byte[3 * 1024 * 1024];
             // FileShare.ReadWrite is needed because Serilog holds the file open for writing.
             using (var fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
+                // The file's last 3 MB at most are attached, so the newest lines are kept.
+                var bytes = new byte[Math.Min(fileStream.Length, 3 * 1024 * 1024)];
+                fileStream.Seek(-bytes.Length, SeekOrigin.End);
                 fileStream.Read(bytes, 0, bytes.Length);
                 return ErrorAttachmentLog.AttachmentWithBinary(bytes, fileName, "text/plain");
             }

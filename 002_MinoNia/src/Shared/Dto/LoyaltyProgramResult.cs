@@ -8,6 +8,7 @@ namespace MinoNia.Shared.Dto
     /// Field numbers 3 and 7 are skipped. New members must not take them, or data written with the
     /// old layout would be misread.
     /// </summary>
+    [DataContract(Name = "loyaltyProgramResult")]
     [ProtoContract]
     public class LoyaltyProgramResult
     {

@@ -36,9 +36,9 @@ namespace MinoNia.App.Core.Domain
                        (result, retryDelay) => Log.Warning(result.Exception, "PushNotifications - Unnable to subscribe: {status}. Retry delay '{delay}'", result.Result, retryDelay))
                    .ExecuteAsync(async (cancellationToken) =>
                    {
-                       // Once a token is kept it wins over a new one passed in; only Unsubscribe
-                       // clears it.
-                       _notificationToken = _notificationToken ?? token;
+                       // A new token passed in, such as a refreshed one, replaces the kept one;
+                       // without one the kept token is registered again.
+                       _notificationToken = token ?? _notificationToken;
                        var dto = new RegistrationRequestDto(user, _notificationToken);
 
                        var (status, _) = await _httpContext.Post<string>(_basePushServerUrl + "register", dto, cancellationToken, TimeSpan.FromSeconds(15));

@@ -63,14 +63,14 @@ namespace MinoNia.App.Core.Infrastructure
         }
 
         /// <summary>
-        /// Changes and returns the caller's dictionary when one is given. Dictionary.Add throws if
-        /// the caller already set any of these keys.
+        /// Returns a copy of the caller's dictionary with these keys added, so the same dictionary
+        /// can be given to another request. Dictionary.Add throws if the caller already set any of
+        /// these keys.
         /// </summary>
         internal static Dictionary<string, string> GetCustomHeadersWithCommonModel<O>(Dictionary<string, string> headers)
         {
             RepositoryService settings = Mvx.IoCProvider.Resolve<RepositoryService>();
-            if (headers == null)
-                headers = new Dictionary<string, string>();
+            headers = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
 
             var device = Mvx.IoCProvider.Resolve<IDeviceService>();
             headers.Add("Platform", DeviceInfo.Platform.ToString());

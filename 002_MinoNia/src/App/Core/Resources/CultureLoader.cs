@@ -42,8 +42,8 @@ namespace MinoNia.App.Core.Resources
                 if (lang == null)
                 {
                     // Parent turns a specific culture such as a regional variant into its neutral
-                    // language, which matches the two-letter list.
-                    lang = CultureInfo.CurrentUICulture.Parent;
+                    // language, which matches the two-letter list; a neutral culture is kept.
+                    lang = CultureInfo.CurrentUICulture.IsNeutralCulture ? CultureInfo.CurrentUICulture : CultureInfo.CurrentUICulture.Parent;
                     Translate.Culture = lang;
                 }
 

@@ -63,12 +63,12 @@ namespace MinoNia.App.Core.Domain.Models
             void MigrateOldIosPreferences()
             {
                 var oldPortKey = "port_preference";
-                // The ":" is always present, so this URL is never blank even when both old keys
-                // are missing; only the terminal info check can stop the migration.
+                // The ":" is always present, so it is trimmed off before the blank check; with
+                // both old keys missing there is nothing to migrate.
                 var url = Preferences.Get("ip_preference", null) + ":" + Preferences.Get(oldPortKey, null);
                 var terminalInfo = Preferences.Get(_terminalInfo, null);
 
-                if (string.IsNullOrWhiteSpace(url) || string.IsNullOrWhiteSpace(terminalInfo))
+                if (string.IsNullOrWhiteSpace(url.Trim(':')) || string.IsNullOrWhiteSpace(terminalInfo))
                 {
                     return;
                 }
@@ -86,7 +86,7 @@ namespace MinoNia.App.Core.Domain.Models
                 var url = Preferences.Get("server_ip", string.Empty, "settings") + ":" + Preferences.Get(oldPortKey, string.Empty, "settings");
                 var terminalInfo = Preferences.Get(_terminalInfo, null, "settings");
 
-                if (string.IsNullOrWhiteSpace(url) || string.IsNullOrWhiteSpace(terminalInfo))
+                if (string.IsNullOrWhiteSpace(url.Trim(':')) || string.IsNullOrWhiteSpace(terminalInfo))
                 {
                     return;
                 }

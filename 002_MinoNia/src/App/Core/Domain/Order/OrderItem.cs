@@ -435,8 +435,9 @@ namespace MinoNia.App.Core.Domain.Order
 							{
 								// When the extra's own free count covers it, the group allowance
 								// is taken off instead. For example, 1 unit against an allowance
-								// of 2 gives -1, so nothing is charged.
-								amount = freeCharge >= 0 ? modifierInOrder.Amount - freeCharge : modifierInOrder.Amount;
+								// of 2 gives -1, so nothing is charged. An extra outside any group
+								// is free here, as on an unsplit dish.
+								amount = pair.Key == Guid.Empty ? 0 : freeCharge >= 0 ? modifierInOrder.Amount - freeCharge : modifierInOrder.Amount;
 							}
 
 							//проверяем если значение выше 0
@@ -490,7 +491,7 @@ namespace MinoNia.App.Core.Domain.Order
 							}
 							else
 							{
-								amount = freeCharge >= 0 ? modifierInOrder.Amount - freeCharge : modifierInOrder.Amount;
+								amount = pair.Key == Guid.Empty ? 0 : freeCharge >= 0 ? modifierInOrder.Amount - freeCharge : modifierInOrder.Amount;
 							}
 
 							if (amount > 0)
@@ -522,13 +523,14 @@ namespace MinoNia.App.Core.Domain.Order
 					
 					// Extras without a group are charged per unit above their free count. The free
 					// count read from the menu wins over the one stored on the extra. For example,
-					// 3 units with 1 free at 50 add 100.
+					// 3 units with 1 free at 50 add 100, and fewer units than the free count add
+					// nothing.
 					foreach (var mod in PrimaryAssignedModifiers.Where(order => order.ModifierGroupFixedId == Guid.Empty))
 					{
 						var modifierFixed = _repository.GetSimpleModifiersForProduct(this.PrimaryProduct, false)
 							.FirstOrDefault(mf => mf.Product.Id == mod.Product.Id);
 						var freeChargeCount = mod.Amount - (modifierFixed?.FreeChargeAmount ?? mod.FreeChargeAmount);
-						totalPrice += freeChargeCount * mod.Price;
+						if (freeChargeCount > 0) totalPrice += freeChargeCount * mod.Price;
 					}
 					
 					// Only extras that belong to a group go into this pass, so extras without a
@@ -702,7 +704,8 @@ namespace MinoNia.App.Core.Domain.Order
 			CommonModifiers = _repository.GetSimpleModifiersForProduct(this.PrimaryProduct, false).ToList();
 			CommonModifierGroups = _repository.GetGroupModifiersForProduct(this.PrimaryProduct, false).ToList();
 			// Products that allow combining keep common extras apart from per-half extras. Other
-			// products put every default extra into the first-half list.
+			// products put every default extra into the first-half list, when that list is
+			// refilled.
 			if (PrimaryProduct.AllowProductsCombining)
 			{
 				if (needUpdateCommon)
@@ -846,7 +849,7 @@ namespace MinoNia.App.Core.Domain.Order
 					}
 				}
 			}
-			else
+			else if (needUpdatePrimary)
 			{
 				foreach (var modifierFixed in CommonModifiers.Where(mod => mod.DefaultAmount > 0))
 				{

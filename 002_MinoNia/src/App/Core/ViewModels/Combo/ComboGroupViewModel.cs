@@ -223,9 +223,8 @@ namespace MinoNia.App.Core.ViewModels.Combo
                 if (!string.IsNullOrEmpty(comment) && !string.IsNullOrWhiteSpace(comment))
                     text += comment + "\n";
 
-                // This loop runs even when only a comment is present, so a null modifier list with
-                // a comment throws here.
-                foreach (var modifier in modifierInOrders)
+                // With only a comment, a null modifier list adds no lines.
+                foreach (var modifier in modifierInOrders ?? new List<ModifierInOrder>())
                 {
                     // Each line is cut to 24 characters; for example, x2 followed by a
                     // 30-character name is 33 characters long and keeps only its first 24.

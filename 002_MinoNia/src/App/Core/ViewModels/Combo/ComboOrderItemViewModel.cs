@@ -68,9 +68,8 @@ namespace MinoNia.App.Core.ViewModels.Combo
 
                 if (AvaliableProductSizes?.Count > 0)
                 {
-                    // If the order item or its size list is null, the comparison is false, so a
-                    // missing list does not block collecting.
-                    if (_orderItem?.AssignedProductSizes?.Count < 1)
+                    // A missing order item or size list blocks collecting, as an empty one does.
+                    if (!(_orderItem?.AssignedProductSizes?.Count > 0))
                     {
                         canCollect = false;
                     }
@@ -332,12 +331,15 @@ namespace MinoNia.App.Core.ViewModels.Combo
 
         public MvxCommand<ModifierFixedItemVm> CommonGroupModifierClickCommand => new MvxCommand<ModifierFixedItemVm>(CommonModifierClick);
 
+        /// <summary>
+        /// Null until a dish is picked, and a comment typed before that is not kept.
+        /// </summary>
         public string Comment
         {
-            get => _orderItem.Comment;
+            get => _orderItem?.Comment;
             set
             {
-                _orderItem.Comment = value;
+                if (_orderItem != null) _orderItem.Comment = value;
                 RaisePropertyChanged(() => Comment);
             }
         }

@@ -151,12 +151,13 @@ namespace MinoNia.App.Core.ViewModels.Combo
 
         private async void CloseVm()
         {
-            // An incomplete combo removes its order line before closing; execution then continues
-            // into the copying below.
+            // An incomplete combo removes its order line and closes; nothing is copied.
             if (!CanCollect)
             {
                 OrderItemViewModel?.Delete();
                 await NavigationService.Close(this, CanCollect);
+                _comboService.Clear();
+                return;
             }
             // Each approved item is copied into a ProductInOrder keyed by group id, so the result
             // is detached from the approved list instances.

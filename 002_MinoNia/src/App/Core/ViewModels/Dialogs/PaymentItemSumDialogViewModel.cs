@@ -24,8 +24,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs
         private string _paymentName;
         private bool _valid;
         /// <summary>
-        /// Keys are compared with the current culture's decimal separator, so the keypad's
-        /// separator key must send exactly this string or it is treated as a digit.
+        /// The separator shown for the keypad's separator key, which sends "comma" or this string.
         /// </summary>
         readonly string _dot = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         #endregion
@@ -117,7 +116,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs
             // the value never starts with a bare separator.
             if (FirstTime)
             {
-                if (key == _dot)
+                if (key == _dot || key == "comma")
                     currentSum = "0" + _dot;
                 else if (key == "clear")
                     currentSum = "0";
@@ -131,7 +130,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs
                 // Zero is appended like any digit; a leading zero is stripped further down.
                 currentSum += key;
             }
-            else if (key == "comma")
+            else if (key == "comma" || key == _dot)
             {
                 // Adds at most one separator; on an empty sum it starts from "0", e.g. "" becomes
                 // "0.".
@@ -167,9 +166,9 @@ namespace MinoNia.App.Core.ViewModels.Dialogs
         {
             try
             {
-                // An unparsable string leaves sum at 0 and passes, as long as MaximumSum is not
-                // negative.
-                decimal.TryParse(value, out var sum);
+                // An unparsable string is rejected, so the keystroke that made it is ignored.
+                if (!decimal.TryParse(value, out var sum))
+                    return false;
                 if (sum > decimal.MaxValue)
                 {
                     ShowMaximumWarning();

@@ -393,8 +393,9 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 var menuItems = new List<MvxNotifyPropertyChanged>();
                 AppcenterAnalytics.TrackAndLogEvent("Checkin", "Guest", "Free products available");
                 menuItems.Add(new TextItemVm(Translate.gifts));
-                // Each SKU is expected to exist in the cached product list.
-                menuItems.AddRange(result.ProductGiftsSKU.Select(x => new MenuItemVm(_repository.CurrentUser.Stoplist, _repository.AllCachedProducts.First(p => p.Number == x))));
+                // SKUs not found in the cached product list are skipped, as program codes are below.
+                menuItems.AddRange(result.ProductGiftsSKU.Select(x => _repository.AllCachedProducts.FirstOrDefault(p => p.Number == x)).Where(p => p != null)
+                    .Select(p => new MenuItemVm(_repository.CurrentUser.Stoplist, p)));
                 ProductsCollection = new MvxObservableCollection<MvxNotifyPropertyChanged>(menuItems);
             }
             else
@@ -411,7 +412,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 if (result.ProgramResults.Any(x => x.FreeProducts?.Any() == true))
                 {
                     menuItems.Add(new TextItemVm(Translate.gifts));
-                    var allNumbers = result.ProgramResults.SelectMany(x => x.FreeProducts.SelectMany(c => c.ProductCodes));
+                    var allNumbers = result.ProgramResults.SelectMany(x => x.FreeProducts?.SelectMany(c => c.ProductCodes) ?? Enumerable.Empty<string>());
 
                     foreach (var productCode in allNumbers)
                     {
@@ -434,7 +435,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     foreach (var upsale in result.ProgramResults.Where(x => x.Upsales?.Any(c => c.ProductCodes?.Any() == true) == true))
                     {
                         menuItems.Add(new TextItemVm(upsale.Name));
-                        var allNumbers = upsale.Upsales.SelectMany(x => x.ProductCodes);
+                        var allNumbers = upsale.Upsales.SelectMany(x => x.ProductCodes ?? Enumerable.Empty<string>());
 
                         foreach (var productCode in allNumbers)
                         {

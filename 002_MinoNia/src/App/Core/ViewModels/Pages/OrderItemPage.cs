@@ -87,7 +87,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 // A dish with no sizes on offer skips the size rule, so a null or empty size list
                 // never blocks collecting.
                 if (AvaliableProductSizes?.Count > 0)
-                    if (_orderItem.AssignedProductSizes?.Count < 1)
+                    if (!(_orderItem.AssignedProductSizes?.Count > 0))
                         result = false;
 
                 // Only the presence of some amount is checked here, not whether the group's
@@ -505,7 +505,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             productSize.IsSelected = true;
             _orderItem.AssignedProductSizes = new List<ProductSize> {productSize.Size};
             RaisePropertyChanged(() => AvaliableProductSizes);
-            var name = _orderItem.NameWithSize;
+            if (_currentOrderItemVm != null) _currentOrderItemVm.Name = _orderItem.NameWithSize;
           _currentOrderItemVm?.RaisePropertyChanged(() => _currentOrderItemVm.Name);
             ChangeCollectStatusAction?.Invoke();
             RaisePropertyChanged(() => TotalSum);

@@ -1229,7 +1229,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     {
                         // A secondary product (for example, the second half of a combined dish) is
                         // sent nested inside its primary. It shares the primary's amount, status,
-                        // course and comment, but gets a fresh Id on every save.
+                        // course, print request and comment, but gets a fresh Id on every save.
                         order.SecondaryProduct = new SavedOrderProduct
                         {
                             Amount = itemChanged.Amount,
@@ -1239,7 +1239,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                             ProductId = itemChanged.SecondaryProduct.Id,
                             Status = itemChanged.Status,
                             Course = itemChanged.Course,
-                            NeedPrint = itemChanged.Printed,
+                            NeedPrint = order.NeedPrint,
                             Comment = itemChanged.Comment,
                             Modifiers = new List<SavedProductModifier>(),
                             ProductSizes = new List<ProductSize>()
@@ -1551,8 +1551,8 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 {
                     item.IsSelected = false;
                     // Each moved dish's remove command is rebound to the target guest, so removing
-                    // it later acts on the guest list that now holds it.
-                    item.OrderItem.RemoveCommand = toGuest.RemoveOrderItemCommand;
+                    // it later acts on the guest list that now holds it. A combo has no OrderItem.
+                    if (item.OrderItem != null) item.OrderItem.RemoveCommand = toGuest.RemoveOrderItemCommand;
                     toGuest.Items.Add(item);
                 }
 
@@ -1976,9 +1976,11 @@ namespace MinoNia.App.Core.ViewModels.Pages
             // This runs on the thread pool. It resets the menu to the top level: one combo entry
             // when there are combos, then the visible product groups, then the visible products.
             // MenuItems sorts them with combos and groups first. The stack is replaced with a new
-            // list without updating NavigationStackCount.
+            // list without updating NavigationStackCount. Once the guest bill is printed the menu
+            // is not prepared, so this does nothing, as the quick menu does.
             return Task.Run(() =>
             {
+                if (GuestBillPrinted) return;
                 Log.Information("[OrderPage:Menu] - Open menu.");
 
                 AppcenterAnalytics.TrackEvent("Order", "MenuToolbar", "Home");

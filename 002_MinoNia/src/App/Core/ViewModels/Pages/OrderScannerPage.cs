@@ -42,7 +42,8 @@ namespace MinoNia.App.Core.ViewModels.Pages
         {
             base.ViewAppeared();
             // Subscribed only while visible and removed in ViewDisappeared, so tag reads are not
-            // handled by this screen once another page is showing.
+            // handled by this screen once another page is showing. Listening stops there too; the
+            // view starts it again when it resumes.
             CrossNFC.Current.OnMessageReceived += NfcOnMessageReceived;
         }
 
@@ -50,6 +51,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
         {
             base.ViewDisappeared();
             CrossNFC.Current.OnMessageReceived -= NfcOnMessageReceived;
+            CrossNFC.Current.StopListening();
         }
 
         private void NfcOnMessageReceived(ITagInfo tagInfo)

@@ -130,7 +130,10 @@ namespace MinoNia.App.Core.ViewModels.Pages
         public bool CanPay
         {
             get => _canPay;
-            set => SetProperty(ref _canPay, value);
+            set
+            {
+                if (SetProperty(ref _canPay, value)) PayOrderCommand.RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>

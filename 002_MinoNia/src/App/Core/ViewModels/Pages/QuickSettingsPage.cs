@@ -279,9 +279,8 @@ namespace MinoNia.App.Core.ViewModels.Pages
 
         private Task DoChangeMode()
         {
-            // Run on a worker thread, so the property setter and the keyboard actions run off the
-            // UI thread.
-            return Task.Run(() => InManuallyMode = !InManuallyMode);
+            // Run on the main thread, as the property setter's keyboard actions touch the view.
+            return Xamarin.Essentials.MainThread.InvokeOnMainThreadAsync(() => InManuallyMode = !InManuallyMode);
         }
 
         private static (string,string) GetClearAddressAndPort(SettingsScanObject settings)

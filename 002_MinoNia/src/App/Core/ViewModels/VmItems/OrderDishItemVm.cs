@@ -252,9 +252,9 @@ namespace MinoNia.App.Core.ViewModels.VmItems
             }
             set
             {
-                // Setting this only raises change notifications; the value is ignored. For a
-                // combo, OrderItem is null, so this line would throw.
-                if (IsCombo) OrderItem.RaisePropertyChanged(() => OrderItem.Price);
+                // Setting this only raises change notifications; the value is ignored. A combo
+                // has no OrderItem to notify.
+                if (!IsCombo) OrderItem.RaisePropertyChanged(() => OrderItem.Price);
                 RaisePropertyChanged(() => Price);
             }
         }
@@ -526,7 +526,7 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                 {
                     //Готовим все одновременно:
 
-                    var currentCourse = OrderItem.Course;
+                    var currentCourse = Course;
                     // Starts every printed, not-yet-cooking item of the same course for all guests
                     // locally, then sends one course-wide request.
                     foreach (var orderItem in HostOrderPage.Guests.SelectMany(g => g.Items))
@@ -723,11 +723,11 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                         {
                             modifier.Amount--;
                         }
-                        foreach (var modifier in orderItem.Value?.SecondaryAssignedModifiers)
+                        foreach (var modifier in orderItem.Value.SecondaryAssignedModifiers ?? Enumerable.Empty<ModifierInOrder>())
                         {
                             modifier.Amount--;
                         }
-                        foreach (var modifier in orderItem.Value?.CommonAssignedModifiers)
+                        foreach (var modifier in orderItem.Value.CommonAssignedModifiers ?? Enumerable.Empty<ModifierInOrder>())
                         {
                             modifier.Amount--;
                         }
@@ -759,11 +759,11 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                     {
                         modifier.Amount++;
                     }
-                    foreach (var modifier in orderItem.Value?.SecondaryAssignedModifiers)
+                    foreach (var modifier in orderItem.Value.SecondaryAssignedModifiers ?? Enumerable.Empty<ModifierInOrder>())
                     {
                         modifier.Amount++;
                     }
-                    foreach (var modifier in orderItem.Value?.CommonAssignedModifiers)
+                    foreach (var modifier in orderItem.Value.CommonAssignedModifiers ?? Enumerable.Empty<ModifierInOrder>())
                     {
                         modifier.Amount++;
                     }

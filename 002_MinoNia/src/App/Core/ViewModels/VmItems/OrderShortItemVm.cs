@@ -110,9 +110,10 @@ namespace MinoNia.App.Core.ViewModels.VmItems
 
             void SetTitle()
             {
-                // The title is rebuilt only when the table number changes; a later change of
-                // showOrderNumberInsteadTable or of the order number alone does not update it.
-                if (newOrder.Table.Number == _tableNumber)
+                // The title is set once and then rebuilt only when the table number changes; a
+                // later change of showOrderNumberInsteadTable or of the order number alone does
+                // not update it.
+                if (newOrder.Table.Number == _tableNumber && TableName != null)
                 {
                     return;
                 }

@@ -18,6 +18,8 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
         private bool _clickable;
         private string _iconName;
         private string _title;
+        // The sheet subscribed to, kept after TryCloseActions clears Context.
+        private readonly Actions _sheet;
         protected readonly RepositoryService _repository;
         #endregion
         #region Properties
@@ -31,7 +33,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
         #region Constructors
         public BaseActionItem(Actions context, string title, string iconName, bool clickable)
         {
-            Context = context;
+            Context = _sheet = context;
             OrderPage = context.OrderPage;
             Title = title;
             IconName = iconName;
@@ -46,7 +48,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs.ActionItems
         protected abstract Task ButtonAction();
         protected virtual void Context_ViewDestroyed()
         {
-            Context.ViewDestroyed -= Context_ViewDestroyed;
+            _sheet.ViewDestroyed -= Context_ViewDestroyed;
         }
         #endregion
         #region Properties
