@@ -28,9 +28,9 @@ namespace MinoNia.App.CustomBindings
                                                                  System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)? 
                 convertedValue.ToString():convertedValue.ToString().TrimEnd('0').TrimEnd('.').TrimEnd(',')
                     .TrimEnd(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
-            // Length is taken from the untrimmed string, so 1.500 (5 characters) gets 17sp and
-            // 12.500 gets 13sp.
-            _textView.SetTextSize(ComplexUnitType.Sp,convertedValue.ToString().Length>=6? 13:17);
+            // Length is taken from the shown string, so 12.500 (shown as 12.5) gets 17sp and
+            // 12345.5 gets 13sp.
+            _textView.SetTextSize(ComplexUnitType.Sp,_textView.Text.Length>=6? 13:17);
         }
     }
 }

@@ -26,8 +26,9 @@ namespace MinoNia.App.CustomBindings
 
         protected override void SetValueImpl(object target, object value)
         {
-            // A non-item value leaves the view untouched, and the previously subscribed item is
-            // not unsubscribed here.
+            // The previously bound item is unsubscribed first. A non-item value leaves the view
+            // untouched.
+            if (_rootItem != null) _rootItem.PropertyChanged -= RootItemOnPropertyChanged;
             _rootItem = value as OrderDishItemVm;
             if (_rootItem != null) 
             {

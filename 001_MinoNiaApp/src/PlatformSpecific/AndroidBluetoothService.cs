@@ -92,8 +92,8 @@ namespace MinoNia.App.PlatformSpecific
                         return await CheckAndConnect(address);
                     }
 
-                    //WHEN DEVICE NOT SELECTED
-                    if (_socket != null && _socket.IsConnected)
+                    //WHEN DEVICE NOT SELECTED: the previous socket is closed, connected or not
+                    if (_socket != null)
                     {
                         _socket.OutputStream.Close();
                         _socket.InputStream.Close();

@@ -32,7 +32,7 @@ namespace MinoNia.App.Services
 		{
 			bool isOn = false;
 
-			Ping ping = new Ping();
+			using Ping ping = new Ping();
 			PingReply pingReply;
 			try
 			{
@@ -53,7 +53,7 @@ namespace MinoNia.App.Services
 		/// </summary>
 		public void PrintCheque(string cheque, int codePage)
 		{
-			Socket printerSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			using Socket printerSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			
 			// NoDelay sends each command right away instead of coalescing small writes.
 			printerSocket.NoDelay = true;
@@ -77,7 +77,8 @@ namespace MinoNia.App.Services
 			printerSocket.Send(EscPosCommand.LineFeed);
 			printerSocket.Send(EscPosCommand.CutPaper);
 			
-			// If an earlier step throws, these close calls are skipped.
+			// If an earlier step throws, these calls are skipped and the socket is disposed on the
+			// way out.
 			printerSocket.Shutdown(SocketShutdown.Both);
 			printerSocket.Close();
 		}

@@ -107,12 +107,20 @@ namespace MinoNia.App.Views
 
             _bluetoothService = Mvx.IoCProvider.Resolve<IBluetoothService>();
             ViewModel.CheckBluetoothPrinterConnection();
-            // The token fetch and subscribe run in the background; an exception there ends the
-            // task without reaching this method.
+            // The token fetch and subscribe run in the background; an exception there is logged
+            // and reported, as Subscribe reports its own.
             Task.Run(async () =>
             {
-                var token = await FirebaseMessaging.Instance.GetToken().AsAsync<Java.Lang.String>().ConfigureAwait(false);
-                await ViewModel.PushNotifications.Subscribe(ViewModel.Repository.CurrentUser.Waiter, token.ToString());
+                try
+                {
+                    var token = await FirebaseMessaging.Instance.GetToken().AsAsync<Java.Lang.String>().ConfigureAwait(false);
+                    await ViewModel.PushNotifications.Subscribe(ViewModel.Repository.CurrentUser.Waiter, token.ToString());
+                }
+                catch (Exception e)
+                {
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
+                    Serilog.Log.Warning(e, "PushNotifications - Unable to subscribe.");
+                }
             });
         }
 

@@ -44,10 +44,11 @@ namespace MinoNia.App.Views
             MvxViewModelRequest request)
         {
             var activity = CurrentActivity;
-            // The slide animation is set on the activity being left, before the new activity
-            // starts.
+            // The slide animation is set on the activity being left, right after the new activity
+            // is started, which is when it takes effect.
+            var shown = base.ShowActivity(view, attribute, request);
             activity?.OverridePendingTransition(Resource.Animation.slide_in_right, Resource.Animation.slide_out_left);
-            return base.ShowActivity(view, attribute, request);
+            return shown;
         }
 
         public override async Task<bool> ChangePresentation(MvxPresentationHint hint)

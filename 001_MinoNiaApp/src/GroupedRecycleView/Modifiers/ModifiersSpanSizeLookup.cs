@@ -34,7 +34,7 @@ namespace MinoNia.App.GroupedRecycleView.Modifiers
         public override int GetSpanSize(int position)
         {
             if (_mvxRecyclerView != null)
-                return _mvxRecyclerView.GetAdapter().GetItemViewType(position) == Resource.Layout.row_section
+                return _mvxRecyclerView.ItemTemplateSelector.GetItemLayoutId(_mvxRecyclerView.GetAdapter().GetItemViewType(position)) == Resource.Layout.row_section
                     ? 3
                     : 1;
 

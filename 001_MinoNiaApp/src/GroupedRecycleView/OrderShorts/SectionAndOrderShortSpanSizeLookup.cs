@@ -17,7 +17,7 @@ namespace MinoNia.App.GroupedRecycleView.OrderShorts
 
         public override int GetSpanSize(int position)
         {
-            return _recyclerView.GetAdapter().GetItemViewType(position) == Resource.Layout.row_section
+            return _recyclerView.ItemTemplateSelector.GetItemLayoutId(_recyclerView.GetAdapter().GetItemViewType(position)) == Resource.Layout.row_section
                 ? 2
                 : 1;
         }

@@ -17,9 +17,9 @@ namespace MinoNia.App.GroupedRecycleView.Tables
 
         public override int GetSpanSize(int position)
         {
-            // A section row is detected by the adapter reporting the row_section layout as its
-            // view type.
-            return _recyclerView.GetAdapter().GetItemViewType(position) == Resource.Layout.row_section
+            // A section row is detected by the template selector mapping the adapter's view type
+            // to the row_section layout.
+            return _recyclerView.ItemTemplateSelector.GetItemLayoutId(_recyclerView.GetAdapter().GetItemViewType(position)) == Resource.Layout.row_section
                 ? 5
                 : 1;
         }

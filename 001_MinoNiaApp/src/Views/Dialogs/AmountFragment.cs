@@ -65,6 +65,7 @@ namespace MinoNia.App.Views.Dialogs
             attributes.Width = widthPixels;
             Dialog.Window.Attributes = attributes;
             
+            Dialog.CancelEvent -= DialogOnCancelEvent;
             Dialog.CancelEvent += DialogOnCancelEvent;
             
             base.OnResume();

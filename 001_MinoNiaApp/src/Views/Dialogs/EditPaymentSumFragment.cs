@@ -45,8 +45,8 @@ namespace MinoNia.App.Views.Dialogs
             var params1 = Dialog.Window.Attributes;
             params1.Width = widthPixels;
             Dialog.Window.Attributes = params1;
-            // This is added on every resume, so after several resumes one cancel can run
-            // CloseCommand more than once.
+            // Removed first, so after several resumes one cancel still runs CloseCommand once.
+            Dialog.CancelEvent -= DialogOnCancelEvent;
             Dialog.CancelEvent += DialogOnCancelEvent;
             base.OnResume();
         }

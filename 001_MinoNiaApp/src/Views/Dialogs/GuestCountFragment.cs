@@ -50,8 +50,9 @@ namespace MinoNia.App.Views.Dialogs
             var params1 = Dialog.Window.Attributes;
             params1.Width = widthPixels;
             Dialog.Window.Attributes = params1;
-            // The handler is added again on every resume, so repeated resumes can stack duplicate
+            // Removed before it is added again, so repeated resumes do not stack duplicate
             // CloseCommand calls.
+            Dialog.CancelEvent -= DialogOnCancelEvent;
             Dialog.CancelEvent += DialogOnCancelEvent;
             base.OnResume();
         }

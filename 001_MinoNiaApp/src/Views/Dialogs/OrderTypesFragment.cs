@@ -34,8 +34,9 @@ namespace MinoNia.App.Views.Dialogs
             var params1 = Dialog.Window.Attributes;
             params1.Width = widthPixels;
             Dialog.Window.Attributes = params1;
-            // Subscribed on each resume, so repeated resumes can run CancelCommand more than once
-            // per cancel.
+            // Removed before subscribing, so repeated resumes still run CancelCommand once per
+            // cancel.
+            Dialog.CancelEvent -= DialogOnCancelEvent;
             Dialog.CancelEvent += DialogOnCancelEvent;
             base.OnResume();
         }

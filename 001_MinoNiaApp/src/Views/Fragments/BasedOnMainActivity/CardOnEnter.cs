@@ -12,6 +12,7 @@ using Android.Widget;
 using Plugin.NFC;
 using AndroidX.AppCompat.App;
 using Com.Airbnb.Lottie;
+using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Xamarin.Essentials;
@@ -76,8 +77,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         }
 
         /// <summary>
-        /// Subscribed in OnResume and removed in OnDestroy. Turning the camera on checks permission
-        /// again, and turning it off stops the surface if one exists.
+        /// Subscribed in OnResume and removed in OnPause. Turning the camera on checks permission
+        /// again, and turning it off stops the surface if one exists and takes it off the layout.
         /// </summary>
         private void ViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -90,6 +91,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 else
                 {
                     _surface?.StopScanning();
+                    (_surface?.Parent as ViewGroup)?.RemoveView(_surface);
+                    _surface = null;
                 }
             }
         }
@@ -115,10 +118,6 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 {
                     ViewModel.HaveCameraPermission = true;
                     StartCameraScanning();
-                    // Raises the preview above sibling views. The surface is created
-                    // asynchronously, so it may still be null at this point and throw, which the
-                    // handler below logs.
-                    ViewCompat.SetTranslationZ(_surface, 0.2f);
                 }
                 catch (Exception e)
                 {
@@ -145,10 +144,22 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             CrossNFC.Current.StartListening();
         }
 
+        public override void OnPause()
+        {
+            base.OnPause();
+            ViewModel.PropertyChanged -= ViewModelPropertyChanged;
+        }
+
+        /// <summary>
+        /// The camera and the scan sound are released with the fragment; NFC listening stops when
+        /// the page disappears.
+        /// </summary>
         public override void OnDestroy()
         {
             base.OnDestroy();
             ViewModel.PropertyChanged -= ViewModelPropertyChanged;
+            _surface?.StopScanning();
+            _player?.Release();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup? container, Bundle? savedInstanceState)
@@ -207,13 +218,18 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 // The check above and this wait are separate steps, so two results racing through
                 // could still queue here.
                 await _processingValue.WaitAsync();
-                _player.Start();
+                try
+                {
+                    _player.Start();
 
-                // Execute is not awaited, so the lock covers only the start of the command, not
-                // the order opening.
-                ViewModel.OpenOrderCommand.Execute(result.Text);
-
-                _processingValue.Release();
+                    // The lock is held until the order is opened, so the same code in the next
+                    // frames is dropped.
+                    await ((IMvxAsyncCommand<string>)ViewModel.OpenOrderCommand).ExecuteAsync(result.Text);
+                }
+                finally
+                {
+                    _processingValue.Release();
+                }
             }
         }
 
@@ -223,9 +239,10 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             var cameraResolutions = availableResolutions;
             var tolerance = 0.1;
             var aspectTolerance = tolerance;
-            // This is integer division, so any layout taller than wide gives 1 and any wider gives
-            // 0. For example, 1600/900 gives 1.
-            var targetRatio = _relative.Height / _relative.Width;
+            // The camera's sizes are landscape while the layout is portrait, so the layout's
+            // height over width is compared with a size's width over height. For example,
+            // 1600/900 gives 1.78.
+            var targetRatio = (double)_relative.Height / _relative.Width;
             var targetHeight = _relative.Height;
             double minDiff = Double.MaxValue;
 
@@ -233,20 +250,19 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             foreach (var resolution in cameraResolutions)
             {
                 // Keeps only resolutions whose width/height ratio is within 0.1 of the target. For
-                // example, 1920x1080 gives 1.78, which is rejected against a target of 1.
+                // example, 1920x1080 gives 1.78, which matches a target of 1.78.
                 if (Math.Abs((double)resolution.Width / (double)resolution.Height - targetRatio) > aspectTolerance)
                 {
                     continue;
                 }
 
+                // The matching resolution closest in height wins. A null return happens when none
+                // match.
                 if (Math.Abs(resolution.Height - targetHeight) < minDiff)
                 {
                     minDiff = Math.Abs(resolution.Height - targetHeight);
+                    ret = resolution;
                 }
-
-                // The last matching resolution in the list wins; minDiff does not affect the
-                // choice. A null return happens when none match.
-                ret = resolution;
             }
 
             return ret;
@@ -287,15 +303,12 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
 
         private void StartCameraScanning()
         {
-            // The 500 ms delay runs on a pool thread, so all view work is posted to the main
-            // thread. The three posts run in order, so _surface exists before it is added and
-            // started.
+            // The 500 ms delay runs on a pool thread, so all view work, the look-up of the layout
+            // included, is posted to the main thread. The three posts run in order, so _surface
+            // exists before it is added, raised and started.
             Task.Delay(500).ContinueWith(x =>
             {
                 Log.Information($"[CardOnEnterPage:StartCamera] - Starting camera scanning.");
-
-                // FindViewById runs off the UI thread here.
-                var main = InflatedView.FindViewById<RelativeLayout>(Resource.Id.cardentry_main);
 
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
@@ -306,7 +319,10 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
 
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
+                    var main = InflatedView.FindViewById<RelativeLayout>(Resource.Id.cardentry_main);
                     main.AddView(_surface, @params);
+                    // Raises the preview above sibling views.
+                    ViewCompat.SetTranslationZ(_surface, 0.2f);
                 });
 
                 MainThread.BeginInvokeOnMainThread(() =>

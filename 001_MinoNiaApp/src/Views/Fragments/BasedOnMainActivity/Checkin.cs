@@ -46,10 +46,13 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            // AdjustResize keeps the manual code field above the keyboard; the earlier mode is
-            // restored in OnPause.
-            Activity.Window.SetSoftInputMode(SoftInput.AdjustResize);
             _beep = MediaPlayer.Create(Context, Resource.Raw.beep);
+        }
+
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+            _beep?.Release();
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -73,8 +76,11 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         {
             base.OnResume();
             _manualInputField.AfterTextChanged += ManualInputText_TextChanged;
-            // Recorded on each resume so OnPause puts back whatever mode was in effect before.
+            // Recorded on each resume, before AdjustResize is set, so OnPause puts back whatever
+            // mode was in effect before. AdjustResize keeps the manual code field above the
+            // keyboard.
             _lastSoftInput = Activity.Window.Attributes.SoftInputMode;
+            Activity.Window.SetSoftInputMode(SoftInput.AdjustResize);
         }
         public override void OnPause()
         {
@@ -166,7 +172,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         /// </summary>
         public bool OnKey(View v, [GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
-            if (keyCode == Keycode.Enter && !string.IsNullOrWhiteSpace(ViewModel.ManualInputText))
+            // Only the key press sends the code, not its release as well.
+            if (keyCode == Keycode.Enter && e.Action == KeyEventActions.Down && !string.IsNullOrWhiteSpace(ViewModel.ManualInputText))
             {
                 ViewModel.OkButtonCommand.Execute();
             }
@@ -174,18 +181,20 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         }
 
         /// <summary>
-        /// Picks a preview size at least as large as the surface with a height/width ratio within
-        /// 0.1 of the surface's width/height. Among those, tolerance starts at 0.01 and grows by
-        /// 0.01 each pass until one matches, so the loop always ends. If none qualify, the first
-        /// listed resolution is taken. Example: a 1080x1920 surface gives a target of 0.5625, and
-        /// 1080x1920 (h/w = 0.5625) matches on the first pass.
+        /// Picks a preview size at least as large as the surface turned to the camera's landscape
+        /// orientation (its width against the surface's height, its height against the surface's
+        /// width), with a height/width ratio within 0.1 of the surface's width/height. Among
+        /// those, tolerance starts at 0.01 and grows by 0.01 each pass until one matches, so the
+        /// loop always ends. If none qualify, the first listed resolution is taken. Example: a
+        /// 1080x1920 surface gives a target of 0.5625, and 1920x1080 (h/w = 0.5625) matches on
+        /// the first pass.
         /// </summary>
         internal static Size DetectOptimalSize(Size[] resolutions, SurfaceView surfaceView)
         {
             double targetRatio = (double)surfaceView.MeasuredWidth / surfaceView.MeasuredHeight;
 
             var result = resolutions.
-                Where(x => x.Height >= surfaceView.MeasuredHeight && x.Width >= surfaceView.MeasuredWidth).
+                Where(x => x.Width >= surfaceView.MeasuredHeight && x.Height >= surfaceView.MeasuredWidth).
                 Where(x => System.Math.Abs(((double)x.Height / x.Width) - targetRatio) <= 0.1).
                 Reverse();
 

@@ -58,9 +58,10 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                         animator.Update += (sender, args) =>
                             {
                                 var value = (int)args.Animation.AnimatedValue;
-                                // Only the params field is changed, without calling RequestLayout,
-                                // so the new height appears on the next layout pass.
+                                // The params field is changed, then a layout is requested so each
+                                // frame's height is shown.
                                 _ordersBanner.LayoutParameters.Height = value;
+                                _ordersBanner.RequestLayout();
 
                                 // The banner is made visible only when the final frame reaches the
                                 // full 128 dp height. If the animation stops early, visibility is
@@ -85,6 +86,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                             {
                                 var value = (int)args.Animation.AnimatedValue;
                                 _ordersBanner.LayoutParameters.Height = value;
+                                _ordersBanner.RequestLayout();
                             };
 
                         animator.Start();

@@ -95,6 +95,9 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
                 && x.Sum > 0
                 && x.Name.ToLower().Contains("tap2go")
                 ).ToList();
+            // A receiver from an earlier tap is unregistered before a new one takes its place.
+            _tap2GoEvents?.Unsubscribe();
+            _tap2GoEvents = null;
             if (tap2goItems.Any())
                 _tap2GoEvents = new Tap2go(Activity, ViewModel).SubscribeOnEvents().ProcessPayment(tap2goItems);
             else 
