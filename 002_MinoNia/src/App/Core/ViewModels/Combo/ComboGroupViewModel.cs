@@ -224,7 +224,7 @@ namespace MinoNia.App.Core.ViewModels.Combo
                     text += comment + "\n";
 
                 // With only a comment, a null modifier list adds no lines.
-                foreach (var modifier in modifierInOrders ?? new List<ModifierInOrder>())
+                foreach (var modifier in modifierInOrders ?? Enumerable.Empty<ModifierInOrder>())
                 {
                     // Each line is cut to 24 characters; for example, x2 followed by a
                     // 30-character name is 33 characters long and keeps only its first 24.
