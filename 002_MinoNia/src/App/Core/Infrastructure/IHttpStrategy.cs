@@ -11,7 +11,7 @@ namespace MinoNia.App.Core.Infrastructure
         /// The request message is already built; the strategy sends it and maps the outcome to a
         /// MessageCode.
         /// </summary>
-        Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToDeserialize,
+        Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToSerialize,
             CancellationToken cancellationToken);
     }
 }

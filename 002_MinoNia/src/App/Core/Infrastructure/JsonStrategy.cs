@@ -22,18 +22,18 @@ namespace MinoNia.App.Core.Infrastructure
             _httpPipeline = httpClientPipeline;
         }
 
-        public Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToDeserialize, CancellationToken cancellationToken)
+        public Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToSerialize, CancellationToken cancellationToken)
         {
             // A null body leaves the request with no content, which is the usual case for GET.
-            if (contentToDeserialize != null)
+            if (contentToSerialize != null)
             {
-                requestMessage.Content = new StringContent(JsonConvert.SerializeObject(contentToDeserialize), Encoding.UTF8, "application/json");
+                requestMessage.Content = new StringContent(JsonConvert.SerializeObject(contentToSerialize), Encoding.UTF8, "application/json");
             }
 
-            return SendRequest<T, T>(requestMessage, cancellationToken);
+            return SendRequest<T>(requestMessage, cancellationToken);
         }
 
-        private async Task<(MessageCode result, O response)> SendRequest<T, O>(HttpRequestMessage httpRequest, CancellationToken cancellationToken)
+        private async Task<(MessageCode result, O response)> SendRequest<O>(HttpRequestMessage httpRequest, CancellationToken cancellationToken)
         {
             var httpResponse = await _httpPipeline.SendRequest(httpRequest, cancellationToken).ConfigureAwait(false);
             // Any non-Ok status from the pipeline is passed on with a default value and the body

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using MinoNia.App.Core.Domain;
 using MinoNia.App.Core.Domain.Models;
 using MinoNia.App.Core.Services;
@@ -40,24 +43,24 @@ namespace MinoNia.App.Core.Infrastructure
             return this;
         }
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override Task<(MessageCode, T)> Get<T>(string urlPath, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             // urlPath must be relative with no leading slash, or the result has a double slash.
             return Get<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Post<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override Task<(MessageCode, T)> Post<T>(string urlPath, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             return Post<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        public override System.Threading.Tasks.Task<(MessageCode, T)> Put<T>(string urlPath, object contentToSerialize = null, System.Threading.CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
+        public override Task<(MessageCode, T)> Put<T>(string urlPath, object contentToSerialize = null, CancellationToken cancellationToken = default, TimeSpan? timeout = null, Dictionary<string, string> requestHeaders = null)
         {
             return Put<T>(new Uri(BaseUrl + urlPath), contentToSerialize, cancellationToken, timeout, requestHeaders);
         }
 
-        protected override System.Threading.Tasks.Task<(MessageCode result, O response)> ExecuteRequest<O>(System.Net.Http.HttpRequestMessage request, Dictionary<string, string> customHeaders, TimeSpan? timeout, System.Threading.CancellationToken cancellationToken = default, object contentToSerialize = null)
+        protected override Task<(MessageCode result, O response)> ExecuteRequest<O>(HttpRequestMessage request, Dictionary<string, string> customHeaders, TimeSpan? timeout, CancellationToken cancellationToken = default, object contentToSerialize = null)
         {
             return base.ExecuteRequest<O>(request, GetCustomHeadersWithCommonModel<O>(customHeaders), timeout, cancellationToken, contentToSerialize);
         }

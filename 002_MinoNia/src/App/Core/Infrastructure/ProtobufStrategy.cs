@@ -22,19 +22,19 @@ namespace MinoNia.App.Core.Infrastructure
             _httpPipeline = httpClientPipeline;
         }
 
-        public async Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToDeserialize, CancellationToken cancellationToken)
+        public async Task<(MessageCode, T)> Execute<T>(HttpRequestMessage requestMessage, object contentToSerialize, CancellationToken cancellationToken)
         {
-            if (contentToDeserialize == null)
+            if (contentToSerialize == null)
             {
                 // Without a body the request goes out with no content, so no content type is set.
-                return await SendRequest<T, T>(requestMessage, cancellationToken);
+                return await SendRequest<T>(requestMessage, cancellationToken);
             }
 
             // The stream must stay open until the send is finished, so the await is inside the
             // using block.
             using (var stream = new MemoryStream())
             {
-                Serializer.Serialize(stream, contentToDeserialize);
+                Serializer.Serialize(stream, contentToSerialize);
                 // Rewinds to the start; otherwise StreamContent would send zero bytes from the end
                 // of the stream.
                 stream.Seek(0, SeekOrigin.Begin);
@@ -42,11 +42,11 @@ namespace MinoNia.App.Core.Infrastructure
                 // Set on the content headers; request headers do not take Content-Type.
                 content.Headers.Add("Content-Type", "application/x-protobuf");
                 requestMessage.Content = content;
-                return await SendRequest<T, T>(requestMessage, cancellationToken);
+                return await SendRequest<T>(requestMessage, cancellationToken);
             }
         }
 
-        private async Task<(MessageCode result, O response)> SendRequest<T, O>(HttpRequestMessage httpRequest, CancellationToken cancellationToken)
+        private async Task<(MessageCode result, O response)> SendRequest<O>(HttpRequestMessage httpRequest, CancellationToken cancellationToken)
         {
             var httpResponse = await _httpPipeline.SendRequest(httpRequest, cancellationToken).ConfigureAwait(false);
             if (httpResponse.result != MessageCode.Ok)

@@ -66,7 +66,7 @@ namespace MinoNia.App.Core.Services.Implementation
         public async Task<MessageCode> UpdateMenu()
         {
             Log.Information($"Updating menu...");
-            var context = (IHttpContext)new PluginHttpContext()
+            var context = new PluginHttpContext()
                 .Strategy<ProtobufStrategy>();
             var (updateStatus, menu) = await context.Get<Menu>("op/menu");
             if (updateStatus != MessageCode.Ok)

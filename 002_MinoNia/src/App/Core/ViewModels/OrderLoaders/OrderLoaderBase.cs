@@ -25,7 +25,7 @@ namespace MinoNia.App.Core.ViewModels.OrderLoaders
         /// </summary>
         protected async Task<(MessageCode code, LoadOrderDto data)> ProcessLoadedOrder(MessageCode status, LoadOrderDto data)
         {
-            if (status != MessageCode.Ok) return (status: status, data: null);
+            if (status != MessageCode.Ok) return (code: status, data: null);
 
             if (NeedUpdateMenu(data.ServiceInfo))
             {
@@ -35,7 +35,7 @@ namespace MinoNia.App.Core.ViewModels.OrderLoaders
             }
 
             _repository.CurrentUser.Stoplist = data.Stoplist;
-            return (status: MessageCode.Ok, data);
+            return (code: MessageCode.Ok, data);
         }
 
         internal static bool NeedUpdateMenu(ServiceInfo serviceInfo)

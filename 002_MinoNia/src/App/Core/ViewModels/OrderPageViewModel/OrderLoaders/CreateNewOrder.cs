@@ -70,7 +70,7 @@ namespace MinoNia.App.Core.ViewModels.OrderPageViewModel.OrderLoaders
                 .Post<QuickEditingSessionResult>($"op/saveneworderproto/{_repository.CurrentUser.Waiter.Pin}/{_repository.CurrentUser.Waiter.Token}", session)
                 .ConfigureAwait(false);
 
-            if (status != MessageCode.Ok) return (status: status, data: null);
+            if (status != MessageCode.Ok) return (code: status, data: null);
 
             return await ProcessLoadedOrder(status, ConvertToLoadedOrder(sessionResult));
         }
