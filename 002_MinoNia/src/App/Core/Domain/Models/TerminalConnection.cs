@@ -25,8 +25,7 @@ namespace MinoNia.App.Core.Domain.Models
 
         public static string SavedUrl()
         {
-            var savedUrl = Preferences.Get(_serverUrl, null);
-            return savedUrl;
+            return Preferences.Get(_serverUrl, null);
         }
 
         /// <summary>

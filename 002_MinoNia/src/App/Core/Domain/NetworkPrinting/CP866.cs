@@ -18,7 +18,7 @@ namespace MinoNia.App.Core.Domain.NetworkPrinting
             while (count > 0)
             {
                 // Chars below 26 skip the switch and are written through as their own byte value.
-                int charIndex = (int)chars[index++];
+                int charIndex = chars[index++];
                 count--;
 
                 if (charIndex >= 26)

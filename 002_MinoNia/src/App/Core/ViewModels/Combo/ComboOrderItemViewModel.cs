@@ -698,14 +698,10 @@ namespace MinoNia.App.Core.ViewModels.Combo
             var products = new MvxObservableCollection<ComboProductItemViewModel>();
 
             products.AddRange(_comboService?.CurrentComboGroup?.Products.Select(product =>
-            {
-                var model = new ComboProductItemViewModel(product)
+                new ComboProductItemViewModel(product)
                 {
                     IsSelected = product.Id == _orderItem?.PrimaryProduct?.Id
-                };
-
-                return model;
-            }));
+                }));
 
             Products = new MvxObservableCollection<ComboProductItemViewModel>(products);
 

@@ -105,8 +105,7 @@ namespace MinoNia.App.Core.ViewModels.Dialogs
         {
             public Parameter(string header, string content, string primaryButton = null, string secondaryButton = null)
             {
-                var (h, c, pb, sb) = (header, content, primaryButton, secondaryButton);
-                (Header, Content, PrimaryButton, SecondaryButton) = (h, c, pb, sb);
+                (Header, Content, PrimaryButton, SecondaryButton) = (header, content, primaryButton, secondaryButton);
             }
 
             /// <summary>

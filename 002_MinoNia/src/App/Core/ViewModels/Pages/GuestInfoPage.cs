@@ -25,7 +25,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
     {
         #region Fields
 
-        private readonly MinoNia.App.Core.Infrastructure.IPluginHttpContext _pluginContext = new PluginHttpContext().Strategy<JsonStrategy>();
+        private readonly IPluginHttpContext _pluginContext = new PluginHttpContext().Strategy<JsonStrategy>();
         private readonly IMvxMessenger _messenger;
         private readonly RepositoryService _repository;
         private string _guestComment;

@@ -40,9 +40,9 @@ namespace MinoNia.App.Core.ViewModels.Pages
         /// the guests page.
         /// </summary>
         public MvxCommand<string> AddCharToPinCommand
-            => new MvxCommand<string>(char0 =>
+            => new MvxCommand<string>(digit =>
             {
-                PinCode += char0;
+                PinCode += digit;
             });
         
         public MvxCommand ClearPinCommand
@@ -53,7 +53,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
         
         public IMvxAsyncCommand LoginCommand
             => new MvxAsyncCommand(() => Authorize(PinCode)
-                .ContinueWith(Task => PinCode=string.Empty));
+                .ContinueWith(_ => PinCode=string.Empty));
 
         public MvxAsyncCommand OpenSettingsCommand
             => new MvxAsyncCommand(() => NavigationService.Navigate<SettingsPage>());
@@ -74,7 +74,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             // page from loading. GroupName then stays unset.
             try
             {
-                ((IProgressBarViewModel)this).HideProgress();
+                HideProgress();
                 var info = TerminalConnection.SavedTerminalInfo();
                 Log.Information("SavedConnection - {name}. {url}",info.TerminalsGroupName,TerminalConnection.SavedUrl());
                 GroupName = info.TerminalsGroupName;

@@ -908,7 +908,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             if (!item.IsCombo)
             {
                 var menuItem = new MenuItemVm(Repository.CurrentUser.Stoplist, item.OrderItem.PrimaryProduct);
-                ((IMvxCommand<MenuItemVm>)MenuItemClickCommand).Execute(menuItem);
+                MenuItemClickCommand.Execute(menuItem);
             }
             else
             {
@@ -2265,7 +2265,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     UpdateCurrentGuest();
                 }
 
-                ((IMvxCommand<OrderDishItemVm>)SelectedOrderItemCommand).Execute(itemViewModel);
+                SelectedOrderItemCommand.Execute(itemViewModel);
             });
         }
 

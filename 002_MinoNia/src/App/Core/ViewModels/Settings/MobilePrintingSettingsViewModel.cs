@@ -117,12 +117,10 @@ namespace MinoNia.App.Core.ViewModels.Settings
                         };
                     }
 
-                    MobilePrinterSettings settingsToSave = savedPrinterSettings;
+                    savedPrinterSettings.IsModeEnabled = IsModeEnabled;
+                    savedPrinterSettings.ChartersPerLine = ChartersPerLine;
 
-                    settingsToSave.IsModeEnabled = IsModeEnabled;
-                    settingsToSave.ChartersPerLine = ChartersPerLine;
-
-                    _settings.SaveMobilePrinterSettings(settingsToSave);
+                    _settings.SaveMobilePrinterSettings(savedPrinterSettings);
 
                     CloseKeyboardAction?.Invoke();
                     await NavigationService.Close(this);

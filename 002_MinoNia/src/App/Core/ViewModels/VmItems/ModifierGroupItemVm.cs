@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using MinoNia.App.Core.Domain;
 using MinoNia.App.Core.Domain.Order;
@@ -95,7 +94,6 @@ namespace MinoNia.App.Core.ViewModels.VmItems
             var newModifiers = new List<ModifierFixedItemVm>();
             // Row ids are 1-based and unique only within this group.
             var uniqId = 1;
-            var sw = Stopwatch.StartNew();
             // The service is resolved from the IoC container, so it must be registered before any
             // group is built.
             var compaunderService = Mvx.IoCProvider.Resolve<CompaunderService>();
@@ -109,9 +107,6 @@ namespace MinoNia.App.Core.ViewModels.VmItems
                 });
                 uniqId++;
             }
-
-            sw.Stop();
-            var ms = sw.ElapsedMilliseconds;
 
             Modifiers =
                 new MvxObservableCollection<ModifierFixedItemVm>(newModifiers);

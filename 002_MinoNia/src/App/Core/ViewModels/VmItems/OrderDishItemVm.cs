@@ -513,7 +513,7 @@ namespace MinoNia.App.Core.ViewModels.VmItems
             if (CanSelectAction.Invoke(this)) return;
             if (Status == OrderItemStatusInternal.Added)
             {
-                var resp = await NavigationService.Navigate<NotPrinted, OrderDishItemVm>(this);
+                await NavigationService.Navigate<NotPrinted, OrderDishItemVm>(this);
                 return;
 
             }
