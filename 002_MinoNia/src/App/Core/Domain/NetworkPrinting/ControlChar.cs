@@ -9,7 +9,7 @@ namespace MinoNia.App.Core.Domain.NetworkPrinting
         /// strings.
         /// </summary>
         public static char NULL => Convert.ToChar(0);
-        public static char GS => Convert.ToChar(29);
+        public static char GS => Convert.ToChar(ControlHex.GS);
         public static char A => Convert.ToChar(65);
     }
 }

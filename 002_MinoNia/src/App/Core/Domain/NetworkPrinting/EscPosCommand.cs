@@ -17,18 +17,18 @@ namespace MinoNia.App.Core.Domain.NetworkPrinting
         /// ESC '@' resets the printer to its default state, so it should go before any text is
         /// sent.
         /// </summary>
-        public static byte[] InitializePrinter => GetByteArrayFromString(Convert.ToChar(27) + "@");
+        public static byte[] InitializePrinter => GetByteArrayFromString(Convert.ToChar(ControlHex.ESC) + "@");
 
         /// <summary>
         /// Four line feeds move the paper on before the cut.
         /// </summary>
-        public static byte[] LineFeed => new byte[] { 0xA, 0xA, 0xA, 0xA };
+        public static byte[] LineFeed => new byte[] { ControlHex.LF, ControlHex.LF, ControlHex.LF, ControlHex.LF };
 
         /// <summary>
         /// ESC 't' n selects the printer's character table; the page number must be 0..255 or
         /// Convert.ToByte throws.
         /// </summary>
-        public static byte[] CP866(int codePage) => new byte[] { 27, 0x74, Convert.ToByte(codePage) };
+        public static byte[] CP866(int codePage) => new byte[] { ControlHex.ESC, 0x74, Convert.ToByte(codePage) };
 
         /// <summary>
         /// Use only for command strings; any non-ASCII char becomes '?' here, so receipt text goes

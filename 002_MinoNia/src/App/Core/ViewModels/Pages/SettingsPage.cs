@@ -167,9 +167,9 @@ namespace MinoNia.App.Core.ViewModels.Pages
             // Android closes the page after saving.
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
-                Settings?.ChangeStringValue("print_ip", PrinterIp);
-                Settings?.ChangeStringValue("print_port", PrinterPort);
-                Settings?.ChangeStringValue("char_per_line", ChartersPerLine);
+                Settings?.ChangeStringValue(SettingsHelper.PRINT_IP, PrinterIp);
+                Settings?.ChangeStringValue(SettingsHelper.PRINT_PORT, PrinterPort);
+                Settings?.ChangeStringValue(SettingsHelper.CHAR_PER_LINE, ChartersPerLine);
                 await NavigationService.Close(this);
             }
             else
