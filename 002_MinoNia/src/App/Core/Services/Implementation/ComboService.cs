@@ -6,7 +6,7 @@ using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Order = MinoNia.App.Core.Domain.Order.OrderItem;
+using MinoNia.App.Core.Domain.Order;
 
 namespace MinoNia.App.Core.Services.Implementation
 {
@@ -23,10 +23,10 @@ namespace MinoNia.App.Core.Services.Implementation
             _repository = repositoryService;
             _messenger = mvxMessenger;
             // Starts empty, but Clear sets it to null, so readers must handle both.
-            ApprovedItems = new Dictionary<Guid, Order>();
+            ApprovedItems = new Dictionary<Guid, OrderItem>();
         }
 
-        public Dictionary<Guid, Order> ApprovedItems { get; set; }
+        public Dictionary<Guid, OrderItem> ApprovedItems { get; set; }
 
         public ComboSpecification CurrentComboSpecification { get; set; }
 

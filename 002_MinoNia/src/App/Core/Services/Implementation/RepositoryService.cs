@@ -121,7 +121,7 @@ namespace MinoNia.App.Core.Services.Implementation
             // Breadth-first search by Id: each level is checked fully before its child groups, so
             // the shallowest group holding the product wins. Returns null once a level has no
             // groups left.
-            static ProductGroup GetProductGroup(List<ProductGroup> groups, Product o)
+            static ProductGroup GetProductGroup(List<ProductGroup> groups, Product searched)
             {
                 if (groups.Count == 0)
                     return null;
@@ -129,14 +129,14 @@ namespace MinoNia.App.Core.Services.Implementation
                 foreach (var productGroup in groups)
                 {
                     if (productGroup?.Products != null &&
-                        productGroup.Products.Any(pr1 => pr1?.Id == o?.Id))
+                        productGroup.Products.Any(groupProduct => groupProduct?.Id == searched?.Id))
                     {
                         return productGroup;
                     }
                     // A null group here makes AddRange receive null and throw.
                     newProductGroups.AddRange(productGroup?.ProductGroups);
                 }
-                return GetProductGroup(newProductGroups, o);
+                return GetProductGroup(newProductGroups, searched);
             }
             return GetProductGroup(Menu.ProductGroups, product);
         }

@@ -188,7 +188,7 @@ namespace MinoNia.App.Core.ViewModels.Combo
 
         public MvxCommand<ModifierFixedItemVm> GroupModifierClickCommand => new MvxCommand<ModifierFixedItemVm>(ModifierClick);
 
-        public MvxCommand<Product> PrimarySelectedProductCommand => new MvxCommand<Product>(Execute);
+        public MvxCommand<Product> PrimarySelectedProductCommand => new MvxCommand<Product>(SelectPrimaryProduct);
 
         /// <summary>
         /// The property setter rebuilds sizes, group add-ons and the order item whenever a non-null
@@ -456,7 +456,7 @@ namespace MinoNia.App.Core.ViewModels.Combo
             ShowSelection = false;
         }
 
-        private void Execute(Product product)
+        private void SelectPrimaryProduct(Product product)
         {
             PrimarySelectedProduct = product;
         }

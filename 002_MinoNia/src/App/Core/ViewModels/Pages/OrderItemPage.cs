@@ -243,7 +243,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 {
                     if (_orderItem.ProductSizes != null && _orderItem.ProductSizes.Count > 0)
                     {
-                        var collection = _orderItem.ProductSizes.Select(@as => new ProductSizeVm(@as));
+                        var collection = _orderItem.ProductSizes.Select(productSize => new ProductSizeVm(productSize));
                         AvaliableProductSizes = new MvxObservableCollection<ProductSizeVm>(collection);
                         // Only the first assigned size is marked selected, matched by size Id. A
                         // size no longer on offer leaves nothing selected.
@@ -446,7 +446,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     // groups, not taken from the clicked item. A product outside those groups gets
                     // an empty id.
                     var groupModifiers = _repo.GetGroupModifiersForProduct(PrimarySelectedProduct, false)
-                        ?.FirstOrDefault(fixed1 => fixed1.Items.Any(item => item.Product.Id == modifier.ModifierFixed.Product.Id));
+                        ?.FirstOrDefault(@fixed => @fixed.Items.Any(item => item.Product.Id == modifier.ModifierFixed.Product.Id));
                     _orderItem.PrimaryAssignedModifiers?.Add(new ModifierInOrder
                     {
                         Amount = 1,

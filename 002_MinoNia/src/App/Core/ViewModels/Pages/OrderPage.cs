@@ -1051,7 +1051,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 Changed = GetChanged()
             };
 
-            var saveTask = GetPrinterAddressWork(session);
+            var saveTask = SendOrderSave(session);
 
             if (await Task.WhenAny(timeout, saveTask).ConfigureAwait(false) == timeout)
             {
@@ -1093,7 +1093,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             return (MessageCode.ErrorFromPlugin, error);
         }
 
-        private async Task<(MessageCode code, Tuple<EditingSessionResult, bool> data)> GetPrinterAddressWork(SaveOrderDto session)
+        private async Task<(MessageCode code, Tuple<EditingSessionResult, bool> data)> SendOrderSave(SaveOrderDto session)
         {
             var platformSpecificSettings = Mvx.IoCProvider.Resolve<IPlatformSpecificSettings>();
             IBluetoothService bluetoothService = null;

@@ -182,7 +182,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
             // this run off the main thread, so every change to MainCollection is marshalled back
             // to it.
             InvokeOnMainThread(() => {
-                var ordersAndSections = new Dictionary<(string, Guid), List<OrderShort>>();
+                var ordersAndSections = new Dictionary<(string Name, Guid Id), List<OrderShort>>();
 
                 // This string must match the mode key set in the static constructor, or every mode
                 // falls into the all-orders branch.
@@ -211,23 +211,23 @@ namespace MinoNia.App.Core.ViewModels.Pages
                 // collection in place, so rows that stay keep their view model instances.
                 if (MainCollection == null)
                 {
-                    var arr = new List<MvxNotifyPropertyChanged>();
-                    foreach (var setion in ordersAndSections)
+                    var rows = new List<MvxNotifyPropertyChanged>();
+                    foreach (var section in ordersAndSections)
                     {
-                        arr.Add(new SectionItemVm(setion.Key.Item1, setion.Key.Item2));
-                        foreach (var order in setion.Value)
+                        rows.Add(new SectionItemVm(section.Key.Name, section.Key.Id));
+                        foreach (var order in section.Value)
                         {
-                            arr.Add(new OrderShortItemVm(setion.Key.Item2, order, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode));
+                            rows.Add(new OrderShortItemVm(section.Key.Id, order, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode));
                         }
                     }
 
-                    MainCollection = new MvxObservableCollection<MvxNotifyPropertyChanged>(SortByType(arr));
+                    MainCollection = new MvxObservableCollection<MvxNotifyPropertyChanged>(SortByType(rows));
                 }
                 else
                 {
                     // A section with no visible orders left is removed along with all of its order
                     // rows.
-                    foreach (var oldSection in SectionHeaders.Where(x => !ordersAndSections.Keys.Any(n => x.SectionId == n.Item2)).ToList())
+                    foreach (var oldSection in SectionHeaders.Where(x => !ordersAndSections.Keys.Any(n => x.SectionId == n.Id)).ToList())
                     {
                         MainCollection.Remove(oldSection);
                         OrderShorts.Where(x => x.SectionId == oldSection.SectionId).ToList().ForEach(x => MainCollection.Remove(x));
@@ -240,10 +240,10 @@ namespace MinoNia.App.Core.ViewModels.Pages
 
                     // A new section is appended with all its orders. The next loop skips those
                     // orders because they are already present.
-                    foreach (var section in ordersAndSections.Keys.Where(x => !SectionHeaders.Any(y => x.Item2 == y.SectionId)).ToList())
+                    foreach (var section in ordersAndSections.Keys.Where(x => !SectionHeaders.Any(y => x.Id == y.SectionId)).ToList())
                     {
-                        MainCollection.Add(new SectionItemVm(section.Item1, section.Item2));
-                        ordersAndSections[section].ForEach(x => MainCollection.Add(new OrderShortItemVm(section.Item2, x, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode)));
+                        MainCollection.Add(new SectionItemVm(section.Name, section.Id));
+                        ordersAndSections[section].ForEach(x => MainCollection.Add(new OrderShortItemVm(section.Id, x, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode)));
                     }
 
                     // This adds orders that are new to sections already on screen. The list is
@@ -252,7 +252,7 @@ namespace MinoNia.App.Core.ViewModels.Pages
                     {
                         foreach (var n in x.Value.Where(n => !OrderShorts.Any(y => n.Id == y.Id)))
                         {
-                            MainCollection.Add(new OrderShortItemVm(x.Key.Item2, n, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode));
+                            MainCollection.Add(new OrderShortItemVm(x.Key.Id, n, OrdersTableMode, _repository.CurrentUser.Configuration.QsrMode));
                         }
                     }
 

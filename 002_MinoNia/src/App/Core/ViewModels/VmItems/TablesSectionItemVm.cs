@@ -35,27 +35,27 @@ namespace MinoNia.App.Core.ViewModels.VmItems
             {
                 // An order is matched on both table id and table number, so an order whose table
                 // number differs from the table's is not counted.
-                List<OrderShort> tableDataControls = orders.Where(s => s.Table.Id == table.Id && s.Table.Number == table.Number).ToList();
+                List<OrderShort> tableOrders = orders.Where(s => s.Table.Id == table.Id && s.Table.Number == table.Number).ToList();
                 // The order of checks sets the priority: awaiting payment outranks completed
                 // products, then all printed, then not printed, then all served. A table with no
                 // matching orders is Free.
-                if (tableDataControls.Any(s => s.StatusVisual == OrderStatusVisual.AwaitPayment))
+                if (tableOrders.Any(s => s.StatusVisual == OrderStatusVisual.AwaitPayment))
                 {
                     table.Status = OrderStatusVisual.AwaitPayment;
                 }
-                else if (tableDataControls.Any(s => s.StatusVisual == OrderStatusVisual.HasCompletedProducts))
+                else if (tableOrders.Any(s => s.StatusVisual == OrderStatusVisual.HasCompletedProducts))
                 {
                     table.Status = OrderStatusVisual.HasCompletedProducts;
                 }
-                else if (tableDataControls.Any(s => s.StatusVisual == OrderStatusVisual.AllProductsPrinted))
+                else if (tableOrders.Any(s => s.StatusVisual == OrderStatusVisual.AllProductsPrinted))
                 {
                     table.Status = OrderStatusVisual.AllProductsPrinted;
                 }
-                else if (tableDataControls.Any(s => s.StatusVisual == OrderStatusVisual.HasNotPrintedProducts))
+                else if (tableOrders.Any(s => s.StatusVisual == OrderStatusVisual.HasNotPrintedProducts))
                 {
                     table.Status = OrderStatusVisual.HasNotPrintedProducts;
                 }
-                else if (tableDataControls.Any(s => s.StatusVisual == OrderStatusVisual.AllProductsServed))
+                else if (tableOrders.Any(s => s.StatusVisual == OrderStatusVisual.AllProductsServed))
                 {
                     table.Status = OrderStatusVisual.AllProductsServed;
                 }
