@@ -10,15 +10,15 @@ namespace MinoNia.App.PlatformSpecific
     {
         public string GetPrinterAddress()
         {
-            var printerIp = Preferences.Get("print_ip", string.Empty).Trim();
-            var printerPort = Preferences.Get("print_port", string.Empty).Trim();
-            var charPerLine = Preferences.Get("char_per_line", string.Empty).Trim();
+            var printerIp = Preferences.Get(SettingsHelper.PRINT_IP, string.Empty).Trim();
+            var printerPort = Preferences.Get(SettingsHelper.PRINT_PORT, string.Empty).Trim();
+            var charPerLine = Preferences.Get(SettingsHelper.CHAR_PER_LINE, string.Empty).Trim();
             return !printerIp.Equals(string.Empty) ? $"{printerIp}:{printerPort}:{charPerLine}" : "";
         }
 
         public void SaveMobilePrinterSettings(MobilePrinterSettings settings)
         {
-            Preferences.Set("bt_printer_settings", JsonConvert.SerializeObject(settings));
+            Preferences.Set(SettingsHelper.BT_PRINTER_SETTINGS, JsonConvert.SerializeObject(settings));
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace MinoNia.App.PlatformSpecific
         /// </summary>
         public MobilePrinterSettings GetMobilePrinterSettings()
         {
-            var printerSettings = Preferences.Get("bt_printer_settings", string.Empty);
+            var printerSettings = Preferences.Get(SettingsHelper.BT_PRINTER_SETTINGS, string.Empty);
 
             return JsonConvert.DeserializeObject<MobilePrinterSettings>(printerSettings);
         }

@@ -50,7 +50,7 @@ namespace MinoNia.App.PlatformSpecific
         {
             // Before Android 6.0 permissions are granted at install, so no runtime check is
             // needed.
-            if ((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 return true;
             }

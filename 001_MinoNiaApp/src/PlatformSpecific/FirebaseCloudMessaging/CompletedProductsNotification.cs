@@ -40,7 +40,7 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
 
             // Android 8.0 and later need the channel to exist before posting, so it is recreated
             // here each time.
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 var androidOChanel = new NotificationChannel(Constants.INAPP_CHANNEL, "braratroWaiter 5",
                     NotificationImportance.High)

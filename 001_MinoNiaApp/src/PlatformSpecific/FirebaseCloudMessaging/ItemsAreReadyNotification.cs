@@ -135,7 +135,7 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
 
             // Group summaries exist from Android 7.0; one group per table number, so a table's
             // notices stack together.
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 builderGroup = new NotificationCompat.Builder(Platform.AppContext, Constants.EXTERNAL_CHANNEL)
                     .SetContentIntent(pendingIntent)
@@ -174,7 +174,7 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
                 // In the foreground on Android 8.0+, a short in-app notice with a fixed ID
                 // replaces the previous one and times out after 3 seconds; the table notification
                 // is skipped.
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     var shownInAppNotification = new NotificationCompat.Builder(Platform.AppContext, Constants.INAPP_CHANNEL)
                         .SetAutoCancel(true)

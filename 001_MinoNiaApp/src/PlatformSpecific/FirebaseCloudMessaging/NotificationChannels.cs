@@ -13,7 +13,7 @@ namespace MinoNia.App.PlatformSpecific.FirebaseCloudMessaging
         internal static void Create(Context context)
         {
             var notificationManager = context.GetSystemService(Context.NotificationService) as NotificationManager;
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 //Channel created with 'High' importance to create Notification and Pop-Up window
                 var channelExter = new NotificationChannel(Constants.EXTERNAL_CHANNEL,

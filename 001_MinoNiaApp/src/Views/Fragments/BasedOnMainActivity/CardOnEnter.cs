@@ -251,7 +251,7 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
             {
                 // Keeps only resolutions whose width/height ratio is within 0.1 of the target. For
                 // example, 1920x1080 gives 1.78, which matches a target of 1.78.
-                if (Math.Abs((double)resolution.Width / (double)resolution.Height - targetRatio) > aspectTolerance)
+                if (Math.Abs((double)resolution.Width / resolution.Height - targetRatio) > aspectTolerance)
                 {
                     continue;
                 }
