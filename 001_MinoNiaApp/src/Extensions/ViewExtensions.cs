@@ -23,21 +23,21 @@ namespace MinoNia.App.Extensions
             var text = view.Text;
 
             // Spans are laid over the current text, so the text must be set before this is called.
-            var tvt = new SpannableString(view.Text);
+            var spannable = new SpannableString(view.Text);
             
             foreach (var subtext in subtexts)
             {
                 var index = text.IndexOf(subtext);
                 if (index != -1)
                 {
-                    tvt.SetSpan(new ForegroundColorSpan(color), index, index + subtext.Length,
+                    spannable.SetSpan(new ForegroundColorSpan(color), index, index + subtext.Length,
                         SpanTypes.ExclusiveExclusive);
-                    tvt.SetSpan(new StyleSpan(TypefaceStyle.Bold), index, index + subtext.Length,
+                    spannable.SetSpan(new StyleSpan(TypefaceStyle.Bold), index, index + subtext.Length,
                         SpanTypes.ExclusiveExclusive);
                 }
             }
             
-            view.SetText(tvt, TextView.BufferType.Spannable);
+            view.SetText(spannable, TextView.BufferType.Spannable);
         }
         
         /// <summary>

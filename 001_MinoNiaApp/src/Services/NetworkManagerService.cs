@@ -3,20 +3,17 @@ using MinoNia.App.Core.Services;
 
 namespace MinoNia.App.Services
 {
-	/// <summary>
-	/// The backing field and the event report the same flag under different names.
-	/// </summary>
 	public class NetworkManagerService : INetworkManager
 	{
-		bool _isInternetAvailable;
+		bool _isNetworkAvailable;
 		public bool IsNetworkAvailable
 		{
-			get => _isInternetAvailable;
+			get => _isNetworkAvailable;
 			// Raises the event on every assignment, even when the value is unchanged.
 			set
 			{
-				_isInternetAvailable = value;
-				NetworkStatusChanged?.Invoke(this, _isInternetAvailable);
+				_isNetworkAvailable = value;
+				NetworkStatusChanged?.Invoke(this, _isNetworkAvailable);
 			}
 		}
 		public event EventHandler<bool> NetworkStatusChanged;

@@ -42,9 +42,9 @@ namespace MinoNia.App.Views.Dialogs
             var widthPixels = (int)(Resources.DisplayMetrics.WidthPixels / 1.25);
             // Attributes are read, changed and written back because changing the copy alone does
             // not resize the window.
-            var params1 = Dialog.Window.Attributes;
-            params1.Width = widthPixels;
-            Dialog.Window.Attributes = params1;
+            var windowAttributes = Dialog.Window.Attributes;
+            windowAttributes.Width = widthPixels;
+            Dialog.Window.Attributes = windowAttributes;
             // Removed first, so after several resumes one cancel still runs CloseCommand once.
             Dialog.CancelEvent -= DialogOnCancelEvent;
             Dialog.CancelEvent += DialogOnCancelEvent;

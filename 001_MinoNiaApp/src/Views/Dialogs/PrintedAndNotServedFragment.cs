@@ -50,9 +50,9 @@ namespace MinoNia.App.Views.Dialogs
         {
             // Dividing by 1.25 gives 80% of the screen width, e.g. 1280 px wide gives 1024 px.
             var widthPixels = (int)(Resources.DisplayMetrics.WidthPixels / 1.25);
-            var params1 = Dialog.Window.Attributes;
-            params1.Width = widthPixels;
-            Dialog.Window.Attributes = params1;
+            var windowAttributes = Dialog.Window.Attributes;
+            windowAttributes.Width = widthPixels;
+            Dialog.Window.Attributes = windowAttributes;
 
             base.OnResume();
         }

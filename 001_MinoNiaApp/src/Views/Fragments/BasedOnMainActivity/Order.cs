@@ -99,8 +99,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         private LinearLayout _searchLayout;
         private TextView _searchMessage;
         private RelativeLayout _titleLayout;
-        private MvxSubscriptionToken _token1;
-        private MvxSubscriptionToken _token2;
+        private MvxSubscriptionToken _itemAmountClickToken;
+        private MvxSubscriptionToken _cleanSearchToken;
         private AndroidX.AppCompat.Widget.Toolbar _toolbar;
         public string SearchQuery { get; set; }
         public bool NeedChangeText { get; set; }
@@ -151,8 +151,8 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            _token1?.Dispose();
-            _token2?.Dispose();
+            _itemAmountClickToken?.Dispose();
+            _cleanSearchToken?.Dispose();
         }
 
         public override void OnPause()
@@ -325,11 +325,11 @@ namespace MinoNia.App.Views.Fragments.BasedOnMainActivity
 
             ViewModel.ScrollToItemAction = ScrollToItemAction;
 
-            _token1 =
+            _itemAmountClickToken =
                 Mvx.IoCProvider.Resolve<IMvxMessenger>()
                     .SubscribeOnMainThread<ItemAmountClickMessage>(ItemAmountClicked);
 
-            _token2 =
+            _cleanSearchToken =
                 Mvx.IoCProvider.Resolve<IMvxMessenger>()
                     .SubscribeOnMainThread<CleanSearchIfNeededMessage>(message =>
                     {
